@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+
+namespace Universal
+{
+    public static partial class Utils
+    {
+        /// <summary>
+        /// Replaces aFile with aFile.new, keeping the old file as aFile.bak when asked. An older
+        /// .bak is deleted only when a .new exists, so a missing .new keeps the old backup while
+        /// the Move throws.
+        /// </summary>
+        public static void safeSaveFile(string aFile, bool aKeepBackup)
+        {
+            if (File.Exists(aFile + ".new") && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
+            if (File.Exists(aFile)) File.Move(aFile, aFile + ".bak");
+            File.Move(aFile + ".new", aFile);
+            if (!aKeepBackup && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
+        }
+
+        /// <summary>
+        /// Waits up to aTimeout ms for another holder's lock file to go, then keeps trying up to
+        /// aTimeoutForced ms to create it. Returns null when the lock could not be taken. The lock
+        /// file disappears when the stream is closed.
+        /// </summary>
+        public static FileStream threadSafeFileWorkBegin(string aFile, int aTimeout, int aTimeoutForced)
+        {
+            FileStream aFileLock = null;
+            int a = Environment.TickCount;
+            while (File.Exists(aFile + ".$lock") && (Environment.TickCount - a < aTimeout))
+                System.Threading.Thread.Sleep(10);
+            a = Environment.TickCount;
+            while ((aFileLock == null) && (Environment.TickCount - a < aTimeoutForced))
+                try { aFileLock = File.Create(aFile + ".$lock", 1024, FileOptions.DeleteOnClose); }
+                catch { System.Threading.Thread.Sleep(10); }
+            return aFileLock;
+        }
+
+        public static void threadSafeFileWorkEnd(FileStream aFileLock)
+        {
+            aFileLock.Close();
+        }
+
+        /// <summary>
+        /// On failure only the .new file is discarded; the lock is released in both cases.
+        /// </summary>
+        public static void threadSafeFileSaveEnd(string aFile, bool aKeepBackup, FileStream aFileLock, bool aSuccess)
+        {
+            if (!aSuccess) 
+            {
+                if (File.Exists(aFile + ".new")) File.Delete(aFile + ".new");
+            }
+            else
+            {
+                if (File.Exists(aFile + ".new") && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
+                if (File.Exists(aFile)) File.Move(aFile, aFile + ".bak");
+                File.Move(aFile + ".new", aFile);
+                if (!aKeepBackup && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
+            }
+            threadSafeFileWorkEnd(aFileLock);
+
+        }
+    }
+}
