@@ -267,7 +267,7 @@ namespace Universal
             if (string.IsNullOrEmpty(relativeLink))
             {
                 if (pageUrl.IndexOf('?') == -1) return pageUrl;
-                return pageUrl.Substring(0, pageUrl.IndexOf('?') - 1);
+                return pageUrl.Substring(0, pageUrl.IndexOf('?'));
             }
             if (((relativeLink.IndexOf('?') == -1) && (relativeLink.IndexOf("://") != -1)) ||
                 ((relativeLink.IndexOf('?') != -1) && (relativeLink.IndexOf("://") != -1) && (relativeLink.IndexOf("://") < relativeLink.IndexOf('?'))))
