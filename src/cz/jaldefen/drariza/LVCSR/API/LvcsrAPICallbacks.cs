@@ -327,9 +327,10 @@ namespace cz.jaldefen.drariza.LVCSR.API
 			for (int i = 0; i < trbt.lWordNumber; i++)
 			{
 				APITypes.tResultWord trWord = new APITypes.tResultWord();
-				// The address of word i is the array base plus i times the stride. For example,
-				// with a stride of 24 the third word (i = 2) starts 48 bytes in.
-				int l = trbt.pstWords.ToInt32() + i * ResultWordSize;
+				// The address of word i is the array base plus i times the stride, computed in 64
+				// bits so that it holds any address. For example, with a stride of 24 the third
+				// word (i = 2) starts 48 bytes in.
+				long l = trbt.pstWords.ToInt64() + i * ResultWordSize;
 				Marshal.PtrToStructure(new IntPtr(l), trWord);
 				OtherTypes.Word word = new OtherTypes.Word();
 
