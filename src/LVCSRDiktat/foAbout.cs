@@ -43,7 +43,7 @@ namespace LVCSRDiktat {
       lVersion.Text += " ze dne " + RetrieveLinkerTimestamp().ToString("dd.MM.yyyy");
       lVersion.Text += ", LVCSR";
       if (version != 0)
-        lVersion.Text += ' ' + Utils.GetVersionFromLong(version);
+        lVersion.Text += " " + Utils.GetVersionFromLong(version);
       lVersion.Text += " build " + buildVersion;
 
       lCopyright.Text = AssemblyInfo.AssemblyCopyright;
@@ -293,7 +293,7 @@ namespace LVCSRDiktat {
       ExtendedRichTextBox.ParaListStyle paraListStyle1 = new ExtendedRichTextBox.ParaListStyle();
       this.pBackground = new System.Windows.Forms.Panel();
       this.buOK = new System.Windows.Forms.Button();
-      this.tbDescription = new Universal.ExtendedRichTextBox();
+      this.tbDescription = new ExtendedRichTextBox();
       this.gbComponents = new System.Windows.Forms.GroupBox();
       this.tabComponents = new System.Windows.Forms.TableLayoutPanel();
       this.label5 = new System.Windows.Forms.Label();
@@ -351,14 +351,14 @@ namespace LVCSRDiktat {
       this.tbDescription.SelectionCharStyle = charStyle1;
       this.tbDescription.SelectionFont2 = new System.Drawing.Font("Microsoft Sans Serif", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Inch);
       paraLineSpacing1.ExactSpacing = 0;
-      paraLineSpacing1.SpacingStyle = Universal.ExtendedRichTextBox.ParaLineSpacing.LineSpacingStyle.Unknown;
+      paraLineSpacing1.SpacingStyle = ExtendedRichTextBox.ParaLineSpacing.LineSpacingStyle.Unknown;
       this.tbDescription.SelectionLineSpacing = paraLineSpacing1;
       paraListStyle1.BulletCharCode = 0;
       paraListStyle1.NumberingStart = 0;
-      paraListStyle1.Style = Universal.ExtendedRichTextBox.ParaListStyle.ListStyle.NumberAndParenthesis;
-      paraListStyle1.Type = Universal.ExtendedRichTextBox.ParaListStyle.ListType.None;
+      paraListStyle1.Style = ExtendedRichTextBox.ParaListStyle.ListStyle.NumberAndParenthesis;
+      paraListStyle1.Type = ExtendedRichTextBox.ParaListStyle.ListType.None;
       this.tbDescription.SelectionListType = paraListStyle1;
-      this.tbDescription.SelectionOffsetType = Universal.ExtendedRichTextBox.OffsetType.None;
+      this.tbDescription.SelectionOffsetType = ExtendedRichTextBox.OffsetType.None;
       this.tbDescription.SelectionSpaceAfter = 0;
       this.tbDescription.SelectionSpaceBefore = 0;
       this.tbDescription.Size = new System.Drawing.Size(405, 82);

@@ -9,7 +9,7 @@ namespace Universal
     /// </summary>
     public static class Win32
     {
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
         public struct WAVEOUTCAPS
         {
             public ushort wMid;
@@ -41,10 +41,10 @@ namespace Universal
         [DllImport("winmm.dll")]
         public static extern int waveOutGetNumDevs();
 
-        [DllImport("winmm.dll", CharSet = CharSet.Auto)]
+        [DllImport("winmm.dll", CharSet = CharSet.Ansi)]
         public static extern int waveInGetDevCaps(int uDeviceID, ref WAVEOUTCAPS pwic, int cbwic);
 
-        [DllImport("winmm.dll", CharSet = CharSet.Auto)]
+        [DllImport("winmm.dll", CharSet = CharSet.Ansi)]
         public static extern int waveOutGetDevCaps(int uDeviceID, ref WAVEOUTCAPS pwoc, int cbwoc);
 
         /// <summary>
