@@ -104,5 +104,22 @@ namespace Companions.Tests
                 Assert.Equal(new[] { 0, -2, 7, 11 }, d.Box.finalWords.ConvertAll(w => w.lStartPosition).ToArray());
             }
         }
+    
+        [Fact]
+        public void NumberWordsAreJoinedIntoAGroupedNumber()
+        {
+            using (Dictation d = new Dictation())
+            {
+                int silences = 0;
+                d.Box.NUMBER_DELIMITER = ' ';
+                d.Box.SilenceTresholdReached += delegate (ref LvcsrResponse r) { silences++; return true; };
+                d.Box.RecordingStarted();
+                LvcsrAPI.StartRecording(System.IO.Path.GetTempPath(), new int[2], false, null);
+                d.Say("je dvacet dva tisíce pět");
+                Dictation.WaitFor(() => silences == 1);
+                LvcsrAPI.StopRecording(false);
+                Assert.Equal("Je 22 005", d.Box.Text.Trim());
+            }
+        }
     }
 }
