@@ -432,7 +432,7 @@ namespace Companions
 
         public void PrepareVocabularies()
         {
-            SetLabeler(Settings.Now.CurrentSettings.eSex == LVCSRDiktat.TSave_UserSettings.Sex.M ? -2 : -1);
+            SetLabeler(Settings.Now.CurrentSettings.eSex == LVCSRDiktat.TSave_UserSettings.Pohlavi.Muž ? -2 : -1);
 
             List<List<ReplaceWord>> replaces = new List<List<ReplaceWord>>();
             recognized.PrepareVocabularies(replaces, null, null);
@@ -1848,7 +1848,7 @@ namespace Companions
                         {
                             this.recognized_SendStatusMessage("Prave probehla adaptace - celkem jiz " + LvcsrAPI.LvcsrAPIWrapper.GetLabelerAdaptationIteration(LvcsrAPI.GetLastSetLabelerUnit()) + ".");
                             foSettings.modelHasChanged(true, LvcsrAPI.GetLastSetLabelerUnit());
-                            this.SetLabeler(Settings.Now.CurrentSettings.eSex == LVCSRDiktat.TSave_UserSettings.Sex.M ? -2 : -1);
+                            this.SetLabeler(Settings.Now.CurrentSettings.eSex == LVCSRDiktat.TSave_UserSettings.Pohlavi.Muž ? -2 : -1);
                             this.setAdaptationAndOnlinePosteriors();
                             if ((LvcsrAPI.LvcsrAPIWrapper.GetLabelerAdaptationIteration(LvcsrAPI.GetLastSetLabelerUnit()) == 3)) // po 3. adaptaci se vypne
                             {
