@@ -224,7 +224,7 @@ namespace LVCSR
                 sourceFile = Path.Combine(aDirectory, "lvcsr_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + ".wav");
                 sourceFrame = 0;
                 currentWords.Clear();
-                speechPosition = File.Exists(SpeechFile) ? new FileInfo(SpeechFile).Length : 0;
+                SkipSpokenSpeech();
                 WriteSilentWav(sourceFile, 0);
             }
             SetStatus(STATUS_RECORDING, true);
@@ -252,7 +252,7 @@ namespace LVCSR
             if (IsSet(STATUS_RECORDING_PAUSED))
             {
                 // What was "said" while paused is not heard.
-                lock (locker) speechPosition = File.Exists(SpeechFile) ? new FileInfo(SpeechFile).Length : 0;
+                lock (locker) SkipSpokenSpeech();
                 SetStatus(STATUS_RECORDING_PAUSED, false);
             }
         }
@@ -453,6 +453,14 @@ namespace LVCSR
                 if (!IsSet(STATUS_RECORDING) || IsSet(STATUS_RECORDING_PAUSED)) continue;
                 foreach (string line in ReadNewSpeech()) Utter(line);
             }
+        }
+
+        /// <summary>
+        /// Only lines appended from now on are heard.
+        /// </summary>
+        private static void SkipSpokenSpeech()
+        {
+            speechPosition = File.Exists(SpeechFile) ? new FileInfo(SpeechFile).Length : 0;
         }
 
         private static List<string> ReadNewSpeech()
