@@ -616,7 +616,7 @@ namespace Companions
 
         private void buStart_Click(object sender, EventArgs e)
         {
-            if (buStart.Text.Equals("Start"))
+            if (buStart.Text.Trim().Equals("Start"))
             {
                 //nastavit vsechny potrebne casovace pro std vse ..
                 recognized.RecordingStarted();

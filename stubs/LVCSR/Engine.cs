@@ -506,6 +506,9 @@ namespace LVCSR
                     ResultWord w = new ResultWord { dPosteriorProbability = posterior, lStartTime = sourceFrame, lEndTime = sourceFrame + WORD_FRAMES, lWordID = id };
                     sourceFrame += WORD_FRAMES + GAP_FRAMES;
                     currentWords.Add(w);
+                    // The signal of a spoken word: its level is the input volume, its quality the confidence.
+                    Action<int, float, float, bool> progress = handlers == null ? null : handlers.OnProgress;
+                    if (progress != null) progress(sourceFrame, (float)posterior, soundVolume, false);
                     SendResult(new List<ResultWord> { w }, currentWords.Count - 1, RESULT_RECORDING);
                 }
                 sourceFrame += silenceThreshold;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using LVCSRDiktat;
 using Xunit;
@@ -12,17 +13,29 @@ namespace Companions.Tests
     /// </summary>
     public static class Ui
     {
-        public static void WhenShown<T>(Action<T> aAction) where T : Form
+        public static void WhenShown<T>(Action<T> aAction, Func<T, bool> aWhich = null) where T : Form
         {
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += delegate
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (aWhich == null || aWhich(f)));
                 if (form == null) return;
                 timer.Stop();
                 aAction(form);
             };
             timer.Start();
+        }
+
+        /// <summary>
+        /// Reads the text of the next message box and answers it.
+        /// </summary>
+        public static void WhenMessage(Action<string> aRead, DialogResult aAnswer = DialogResult.OK)
+        {
+            WhenShown<Form>(f =>
+            {
+                aRead((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
+                f.DialogResult = aAnswer;
+            }, f => f.GetType().Name == "MessageBoxForm");
         }
 
         public static C Find<C>(Control aForm, string aName) where C : Control

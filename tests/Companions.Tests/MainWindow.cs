@@ -1,0 +1,82 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using cz.jaldefen.drariza.LVCSR.API;
+using LVCSRDiktat;
+using Xunit;
+
+namespace Companions.Tests
+{
+    /// <summary>
+    /// The main window started as the program starts it, behind the licence check: as on a user
+    /// change, the engine counts as started, so the activation is not reached. The user has a photo
+    /// folder with two images (one in a subfolder); dictation comes from a speech file.
+    /// </summary>
+    public sealed class MainWindow : IDisposable
+    {
+        public readonly string SpeechFile = Path.GetTempFileName();
+        public readonly string Photos = Path.Combine(Path.GetTempPath(), "companions-photos-" + Guid.NewGuid());
+        public readonly foMain Form;
+
+        public MainWindow()
+        {
+            Hosts.HaptekStandIn.Install("4.10", Path.GetTempPath());
+            Environment.SetEnvironmentVariable("LVCSR_SPEECH_FILE", SpeechFile);
+            Directory.CreateDirectory(Path.Combine(Photos, "výlet"));
+            using (Bitmap b = new Bitmap(120, 100)) b.Save(Path.Combine(Photos, "hrad.png"));
+            using (Bitmap b = new Bitmap(120, 100)) b.Save(Path.Combine(Photos, "výlet", "les.png"));
+            if (Directory.Exists(Settings.DirSettings)) Directory.Delete(Settings.DirSettings, true);
+            AddUser("Jan", "Novák", "jan", Photos);
+            File.Delete(foInamodeSettings.FileName);
+            Settings.Now.CurrentSettingsName = "Jan Novák";
+            Settings.Now.AutoSelectLastUserSet = true;
+            Settings.Now.CheckForUpdates = false;
+            LvcsrAPI.LVCSRStarted = true;
+
+            Ui.WhenShown<foInamodeSettings>(f => f.AcceptButton.PerformClick());
+            Form = new foMain();
+            Form.Show();
+            WaitFor(() => Get<Button>("buStart").Text.EndsWith("Stop") && Get<Label>("lFotoIndex").Text == "[1/2]" && !Get<Panel>("panelWorking").Visible);
+        }
+
+        public static void AddUser(string aFirstName, string aSurname, string aLogin, string aPhotos)
+        {
+            string dir = Path.Combine(Settings.DirSettings, aFirstName + " " + aSurname);
+            Directory.CreateDirectory(dir);
+            Universal.ObjectXmlSerializer<TSave_UserSettings>.Save(new TSave_UserSettings { sUserFirstName = aFirstName, sUserSurname = aSurname, sLogin = aLogin, currentSourceURL = aPhotos }, Path.Combine(dir, "settings.xml"));
+        }
+
+        public T Get<T>(string aField)
+        {
+            return (T)typeof(foMain).GetField(aField, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Form);
+        }
+
+        /// <summary>
+        /// Calls a handler of the window as its control would.
+        /// </summary>
+        public object Call(string aMethod, params object[] aArgs)
+        {
+            return typeof(foMain).GetMethod(aMethod, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Form, aArgs);
+        }
+
+        public void Say(string aLine)
+        {
+            File.AppendAllText(SpeechFile, aLine + "\n");
+        }
+
+        public static void WaitFor(Func<bool> aCondition)
+        {
+            Dictation.WaitFor(aCondition);
+        }
+
+        public void Dispose()
+        {
+            if (!Form.IsDisposed) Form.Close();
+            WaitFor(() => Form.IsDisposed && !LvcsrAPI.LVCSRStarted);
+            File.Delete(SpeechFile);
+            Directory.Delete(Photos, true);
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using cz.jaldefen.drariza.LVCSR.API;
+using LVCSRDiktat;
+using Xunit;
+
+namespace Companions.Tests
+{
+    [Collection("engine")]
+    public class UserTests
+    {
+        [Fact]
+        public void AUserIsAddedThenSelectedAndTheLastUserIsSelectedAtStart()
+        {
+            using (MainWindow w = new MainWindow())
+            {
+                string empty = null, exists = null;
+                Ui.WhenShown<foUser>(f =>
+                {
+                    Ui.Find<ListView>(f, "listUsers").Items.Cast<ListViewItem>().Last().Selected = true;
+                    Ui.WhenMessage(m => empty = m);
+                    Ui.Find<Button>(f, "buAddUser").PerformClick();
+                    Ui.Find<TextBox>(f, "tFirstName").Text = "Eva";
+                    Ui.Find<TextBox>(f, "tSurname").Text = "Malá";
+                    Ui.Find<TextBox>(f, "tLogin").Text = "eva";
+                    Ui.Find<ComboBox>(f, "tSex").Text = "Žena";
+                    Ui.Find<Button>(f, "buAddUser").PerformClick();
+                    Ui.WhenMessage(m => exists = m);
+                    Ui.Find<Button>(f, "buAddUser").Enabled = true;
+                    Ui.Find<Button>(f, "buAddUser").PerformClick();
+                    // A new user has no photo folder yet: the options open to choose it.
+                    Ui.WhenShown<foSettings>(o =>
+                    {
+                        Ui.Find<TextBox>(o, "tSourceUrl").Text = w.Photos;
+                        o.AcceptButton.PerformClick();
+                    });
+                    Ui.Find<Button>(f, "buOK").PerformClick();
+                });
+                w.Call("tsmSelectUser_Click", w.Get<Button>("buLogin"), EventArgs.Empty);
+                Assert.Equal("Zadejte vaše jméno, příjmení a login.", empty);
+                Assert.Equal("Tento uživatel již existuje.", exists);
+                Assert.Equal("eva", Settings.Now.CurrentSettings.sLogin);
+                Assert.Equal(TSave_UserSettings.Pohlavi.Žena, Settings.Now.CurrentSettings.eSex);
+                Assert.Equal("Eva Malá", Settings.Now.CurrentSettingsName);
+                // The change re-initializes the engine and recording starts again for the new user.
+                MainWindow.WaitFor(() => w.Get<Button>("buStart").Text.EndsWith("Stop") && w.Form.Text.Contains(" - Eva Malá"));
+
+                // At the next start the last user is selected without the dialog.
+                Assert.Equal(DialogResult.OK, new foUser().ShowDialog(w.Form, true));
+                Assert.Equal("Eva Malá", Settings.Now.CurrentSettingsName);
+            }
+        }
+    }
+}
