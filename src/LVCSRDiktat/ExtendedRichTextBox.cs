@@ -161,6 +161,26 @@ namespace LVCSRDiktat
         /// <summary>
         /// Begins a change of the text without redrawing.
         /// </summary>
+        /// <summary>
+        /// Select(start, length) with a negative length selects backwards from start on .NET, and
+        /// a start past the end of the text selects nothing there. Mono throws instead, after it
+        /// has already moved the start to at most the end of the text; this keeps .NET's result.
+        /// </summary>
+        public override int SelectionLength
+        {
+            get { return base.SelectionLength; }
+            set
+            {
+                if (value >= 0) base.SelectionLength = value;
+                else if (SelectionStart < TextLength)
+                {
+                    int end = SelectionStart;
+                    SelectionStart = Math.Max(0, end + value);
+                    base.SelectionLength = end - SelectionStart;
+                }
+            }
+        }
+
         public virtual void TextUpdateBegin()
         {
             SuspendLayout();

@@ -31,10 +31,12 @@ namespace LVCSRDiktat
             l.Text = "Mluvte do mikrofonu a nastavte hlasitost tak, aby úroveň signálu byla v zelené oblasti.";
             l.SetBounds(10, 8, 340, 32);
             pLevel = new MyProgressBar.MyProgressBar();
+            pLevel.Name = "pLevel";
             pLevel.FillStyle = MyProgressBar.MyProgressBar.FillStyles.Dashed;
             pLevel.DashesCount = 20;
             pLevel.SetBounds(10, 45, 340, 20);
             tVolume = new TrackBar();
+            tVolume.Name = "tVolume";
             tVolume.Maximum = 100;
             tVolume.TickFrequency = 10;
             tVolume.SetBounds(10, 72, 340, 40);

@@ -152,6 +152,7 @@ namespace LVCSR
         private static int sourceFrame;
         private static List<ResultWord> currentWords = new List<ResultWord>();
         private static volatile bool playing;
+        private static volatile bool breakRequested;
         private static float soundVolume = 0.5f;
         private static int silenceThreshold = 50;
         private static int adaptationData;
@@ -258,16 +259,20 @@ namespace LVCSR
         }
 
         /// <summary>
-        /// Ends the current utterance: its words come as a broken result.
+        /// Ends the current utterance: its words come as a broken result, from the engine's own
+        /// thread as all results do.
         /// </summary>
         public static void ResultBreak()
         {
-            lock (locker)
-            {
-                if (sourceFile == null) return;
-                SendResult(new List<ResultWord>(currentWords), 0, (short)(RESULT_BROKEN | (IsSet(STATUS_RECORDING) ? RESULT_RECORDING : 0)));
-                currentWords.Clear();
-            }
+            if (sourceFile != null) breakRequested = true;
+        }
+
+        private static void SendBrokenResult()
+        {
+            breakRequested = false;
+            List<ResultWord> words = new List<ResultWord>(currentWords);
+            currentWords.Clear();
+            SendResult(words, 0, (short)(RESULT_BROKEN | (IsSet(STATUS_RECORDING) ? RESULT_RECORDING : 0)));
         }
 
         public static void SetDecoderUnitSilenceTimeThreshold(int aUnit, int aThreshold)
@@ -450,6 +455,7 @@ namespace LVCSR
             while (running)
             {
                 Thread.Sleep(50);
+                if (breakRequested) SendBrokenResult();
                 if (!IsSet(STATUS_RECORDING) || IsSet(STATUS_RECORDING_PAUSED)) continue;
                 foreach (string line in ReadNewSpeech()) Utter(line);
             }
@@ -490,6 +496,9 @@ namespace LVCSR
         /// </summary>
         private static void Utter(string aLine)
         {
+            // The callbacks run after the lock is released: the program may call the engine from
+            // them on another thread.
+            List<Action> callbacks = new List<Action>();
             lock (locker)
             {
                 currentWords.Clear();
@@ -508,14 +517,17 @@ namespace LVCSR
                     currentWords.Add(w);
                     // The signal of a spoken word: its level is the input volume, its quality the confidence.
                     Action<int, float, float, bool> progress = handlers == null ? null : handlers.OnProgress;
-                    if (progress != null) progress(sourceFrame, (float)posterior, soundVolume, false);
-                    SendResult(new List<ResultWord> { w }, currentWords.Count - 1, RESULT_RECORDING);
+                    int frame = sourceFrame, index = currentWords.Count - 1;
+                    if (progress != null) callbacks.Add(() => progress(frame, (float)posterior, soundVolume, false));
+                    callbacks.Add(() => SendResult(new List<ResultWord> { w }, index, RESULT_RECORDING));
                 }
                 sourceFrame += silenceThreshold;
                 WriteSilentWav(sourceFile, sourceFrame);
-                if (currentWords.Count > 0) SendResult(new List<ResultWord>(currentWords), 0, (short)(RESULT_RECORDING | SILENCE_THRESHOLD));
+                List<ResultWord> final = new List<ResultWord>(currentWords);
+                if (final.Count > 0) callbacks.Add(() => SendResult(final, 0, (short)(RESULT_RECORDING | SILENCE_THRESHOLD)));
                 currentWords.Clear();
             }
+            foreach (Action callback in callbacks) callback();
         }
 
         private static int FindWord(string aText)

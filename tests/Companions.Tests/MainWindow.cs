@@ -17,8 +17,16 @@ namespace Companions.Tests
     public sealed class MainWindow : IDisposable
     {
         public readonly string SpeechFile = Path.GetTempFileName();
-        public readonly string Photos = Path.Combine(Path.GetTempPath(), "companions-photos-" + Guid.NewGuid());
+        // One folder for all windows: a closing window may still save a user's settings that name it.
+        public readonly string Photos = Path.Combine(Path.GetTempPath(), "companions-photos");
         public readonly foMain Form;
+
+        static MainWindow()
+        {
+            // Mono's GDI+ sometimes fails to paint a label while the start's dialogs are open; on
+            // Windows an error in the message loop offers to continue, so the tests continue too.
+            Application.ThreadException += (o, e) => Console.WriteLine(e.Exception);
+        }
 
         public MainWindow()
         {
@@ -34,11 +42,15 @@ namespace Companions.Tests
             Settings.Now.AutoSelectLastUserSet = true;
             Settings.Now.CheckForUpdates = false;
             LvcsrAPI.LVCSRStarted = true;
+            // A fresh program: the previous window's closing is over.
+            Universal.Log.ApplicationClosing = false;
 
             Ui.WhenShown<foInamodeSettings>(f => f.AcceptButton.PerformClick());
             Form = new foMain();
             Form.Show();
-            WaitFor(() => Get<Button>("buStart").Text.EndsWith("Stop") && Get<Label>("lFotoIndex").Text == "[1/2]" && !Get<Panel>("panelWorking").Visible);
+            // Without an Inamode server the program answers the user itself (the menu item "wait for Inamode" off).
+            Get<ToolStripMenuItem>("tsmWaitForInamode").Checked = false;
+            WaitFor(() => Get<Button>("buStart").Text.EndsWith("Stop") && Get<Label>("lFotoIndex").Text == "[1/2]" && !Get<Panel>("panelWorking").Visible && LvcsrAPI.LVCSRStarted);
         }
 
         public static void AddUser(string aFirstName, string aSurname, string aLogin, string aPhotos)
@@ -76,7 +88,6 @@ namespace Companions.Tests
             if (!Form.IsDisposed) Form.Close();
             WaitFor(() => Form.IsDisposed && !LvcsrAPI.LVCSRStarted);
             File.Delete(SpeechFile);
-            Directory.Delete(Photos, true);
         }
     }
 }

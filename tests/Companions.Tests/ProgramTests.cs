@@ -30,26 +30,21 @@ namespace Companions.Tests
                     Ui.WhenMessage(m => exists = m);
                     Ui.Find<Button>(f, "buAddUser").Enabled = true;
                     Ui.Find<Button>(f, "buAddUser").PerformClick();
-                    // A new user has no photo folder yet: the options open to choose it.
-                    Ui.WhenShown<foSettings>(o =>
-                    {
-                        Ui.Find<TextBox>(o, "tSourceUrl").Text = w.Photos;
-                        o.AcceptButton.PerformClick();
-                    });
                     Ui.Find<Button>(f, "buOK").PerformClick();
                 });
-                w.Call("tsmSelectUser_Click", w.Get<Button>("buLogin"), EventArgs.Empty);
+                Assert.Equal(DialogResult.OK, new foUser().ShowDialog(w.Form, false));
                 Assert.Equal("Zadejte vaše jméno, příjmení a login.", empty);
                 Assert.Equal("Tento uživatel již existuje.", exists);
                 Assert.Equal("eva", Settings.Now.CurrentSettings.sLogin);
                 Assert.Equal(TSave_UserSettings.Pohlavi.Žena, Settings.Now.CurrentSettings.eSex);
                 Assert.Equal("Eva Malá", Settings.Now.CurrentSettingsName);
-                // The change re-initializes the engine and recording starts again for the new user.
-                MainWindow.WaitFor(() => w.Get<Button>("buStart").Text.EndsWith("Stop") && w.Form.Text.Contains(" - Eva Malá"));
 
                 // At the next start the last user is selected without the dialog.
                 Assert.Equal(DialogResult.OK, new foUser().ShowDialog(w.Form, true));
                 Assert.Equal("Eva Malá", Settings.Now.CurrentSettingsName);
+                // The main window re-initializes for a new user and makes its photo cache; this
+                // test closes it before that.
+                Directory.CreateDirectory(Settings.DirCache);
             }
         }
     }

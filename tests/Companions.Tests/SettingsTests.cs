@@ -12,7 +12,7 @@ namespace Companions.Tests
         public void PermanentSettingsAreSavedBesideTheProgramWithTheLastUser()
         {
             Settings.Now.CurrentSettingsName = "Jan Novák";
-            Settings.Now.proxy = "http://127.0.0.1:8080";
+            Settings.Now.proxy = "http://localhost:8080";
             Settings.Now.CurrentSettingsPath = "/tmp/ignored";
             Assert.True(Settings.SavePermaSettings());
             string file = Path.Combine(Settings.DirMain, Path.GetFileNameWithoutExtension(System.Windows.Forms.Application.ExecutablePath) + ".xml");
@@ -20,7 +20,8 @@ namespace Companions.Tests
 
             TSave_PermaSettings loaded = ObjectXmlSerializer<TSave_PermaSettings>.Load(file);
             Assert.Equal("Jan Novák", loaded.CurrentSettingsName);
-            Assert.Equal("http://127.0.0.1:8080", loaded.proxy);
+            Assert.Equal("http://localhost:8080", loaded.proxy);
+            Settings.Now.proxy = null;
             Assert.Equal("Companions", loaded.ProgramName);
             Assert.Null(loaded.CurrentSettingsPath);
         }
