@@ -9,6 +9,40 @@ using Xunit;
 namespace Companions.Tests
 {
     [Collection("engine")]
+    public class StartTests
+    {
+        [Fact]
+        public void TheFirstStartAsksForInamodeTheUserAndTheActivationAndEndsWhenItIsRefused()
+        {
+            using (new ActivationServer("1.0.0.0+1"))
+            {
+                Hosts.HaptekStandIn.Install("4.10", Path.GetTempPath());
+                MainWindow.AddUser("Jan", "Novák", "jan", "");
+                Settings.Now.CurrentSettingsName = "Jan Novák";
+                Settings.Now.pchProductNumber = null;
+                Universal.Log.ApplicationClosing = false;
+                LvcsrAPI.LVCSRStarted = false;
+                string refused = null, end = null;
+                Ui.WhenShown<foInamodeSettings>(f => f.AcceptButton.PerformClick());
+                Ui.WhenShown<foActivation>(f =>
+                {
+                    Ui.Find<TextBox>(f, "tProductNumber").Text = "ABC-123";
+                    Ui.Find<Button>(f, "buOK").PerformClick();
+                    refused = f.rbError.Text;
+                    Ui.WhenMessage(m => end = m);
+                    Ui.Find<Button>(f, "buStorno").PerformClick();
+                });
+                foMain main = new foMain();
+                main.Show();
+                MainWindow.WaitFor(() => main.IsDisposed);
+                Assert.StartsWith("licence Licenční číslo ABC-123 nebylo přijato.", refused);
+                Assert.Equal("Program nebyl aktivován.", end);
+                Assert.False(LvcsrAPI.LVCSRStarted);
+            }
+        }
+    }
+
+    [Collection("engine")]
     public class UserTests
     {
         [Fact]
