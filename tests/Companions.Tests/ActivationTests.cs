@@ -95,7 +95,7 @@ namespace Companions.Tests
                     Assert.Contains(www.Server.Requests, r => r.Contains("version=" + Universal.AssemblyInfo.AssemblyVersion));
 
                     if (Directory.Exists(Settings.DirUpdate)) Directory.Delete(Settings.DirUpdate, true);
-                    Assert.Equal(DialogResult.OK, new foUpdateDownload().ShowDialog(w.Form, "http://www.activation-server.example/" + HttpStandIn.UPDATE_FILE, "9.1.0"));
+                    using (foUpdateDownload dialog = new foUpdateDownload()) Assert.Equal(DialogResult.OK, dialog.ShowDialog(w.Form, "http://www.activation-server.example/" + HttpStandIn.UPDATE_FILE, "9.1.0"));
                     Assert.Equal("update", File.ReadAllText(Path.Combine(Settings.DirUpdate, HttpStandIn.UPDATE_FILE)));
                 }
                 Settings.Now.proxy = "http://localhost:1/";

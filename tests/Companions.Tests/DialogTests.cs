@@ -74,7 +74,7 @@ namespace Companions.Tests
                 version = Ui.Find<Label>(f, "lVersion").Text;
                 f.Close();
             });
-            new foAbout().ShowDialog(null, null, PictureBoxSizeMode.Normal, true);
+            using (foAbout about = new foAbout()) about.ShowDialog(null, null, PictureBoxSizeMode.Normal, true);
             Assert.Equal("Companions", product);
             Assert.StartsWith("Verze " + Universal.AssemblyInfo.AssemblyVersion + " ze dne ", version);
             Assert.EndsWith(", LVCSR 1.0.0.0 build 1", version);
@@ -136,7 +136,7 @@ namespace Companions.Tests
                 Ui.Find<ComboBox>(f, "cbOutputDevices").SelectedIndex = 0;
                 Ui.Find<Button>(f, "buOK").PerformClick();
             });
-            Assert.Equal(DialogResult.OK, new foSelectMic().ShowDialog(null, ref input, ref output));
+            using (foSelectMic dialog = new foSelectMic()) Assert.Equal(DialogResult.OK, dialog.ShowDialog(null, ref input, ref output));
             Assert.Equal("USB mikrofon", input);
             Assert.Null(output);
         }

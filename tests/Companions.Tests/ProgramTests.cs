@@ -66,7 +66,7 @@ namespace Companions.Tests
                     Ui.Find<Button>(f, "buAddUser").PerformClick();
                     Ui.Find<Button>(f, "buOK").PerformClick();
                 });
-                Assert.Equal(DialogResult.OK, new foUser().ShowDialog(w.Form, false));
+                using (foUser dialog = new foUser()) Assert.Equal(DialogResult.OK, dialog.ShowDialog(w.Form, false));
                 Assert.Equal("Zadejte vaše jméno, příjmení a login.", empty);
                 Assert.Equal("Tento uživatel již existuje.", exists);
                 Assert.Equal("eva", Settings.Now.CurrentSettings.sLogin);
@@ -74,7 +74,7 @@ namespace Companions.Tests
                 Assert.Equal("Eva Malá", Settings.Now.CurrentSettingsName);
 
                 // At the next start the last user is selected without the dialog.
-                Assert.Equal(DialogResult.OK, new foUser().ShowDialog(w.Form, true));
+                using (foUser dialog = new foUser()) Assert.Equal(DialogResult.OK, dialog.ShowDialog(w.Form, true));
                 Assert.Equal("Eva Malá", Settings.Now.CurrentSettingsName);
                 // The main window re-initializes for a new user and makes its photo cache; this
                 // test closes it before that.
