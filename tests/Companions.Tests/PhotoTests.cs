@@ -33,14 +33,20 @@ namespace Companions.Tests
             using (MainWindow w = new MainWindow())
             {
                 Label index = w.Get<Label>("lFotoIndex");
+                // Mono's picture box loads one photo at a time: wait as a user looks at each.
+                Action shown = () => MainWindow.WaitFor(() => !w.Get<ProgressBar>("pPhotoLoading").Visible);
+                shown();
                 w.Call("buPrevFoto_Click", null, EventArgs.Empty);
                 Assert.Equal("[2/2]", index.Text);
+                shown();
                 w.Call("buNextFoto_Click", null, EventArgs.Empty);
                 Assert.Equal("[1/2]", index.Text);
+                shown();
 
                 Image(Path.Combine(w.Photos, "nová.png"), 120, 100);
                 ChooseSource(w, TSave_UserSettings.Source.DIR, w.Photos);
                 Assert.Equal("[1/2]", index.Text);
+                shown();
                 ChooseSource(w, TSave_UserSettings.Source.DIR, w.Photos + Path.DirectorySeparatorChar);
                 Assert.Equal("[1/3]", index.Text);
                 File.Delete(Path.Combine(w.Photos, "nová.png"));

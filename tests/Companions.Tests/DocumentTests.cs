@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using cz.jaldefen.drariza.LVCSR.API;
+using cz.jaldefen.drariza.LVCSR.OtherTypes;
+using LVCSR4.V1_04;
+using LVCSRDiktat;
+using LVCSRDiktat.OldLoad.V199;
+using Xunit;
+
+namespace Companions.Tests
+{
+    [Collection("engine")]
+    public class DocumentTests
+    {
+        private static void Dictate(Dictation d, string aLine)
+        {
+            int silences = 0;
+            d.Box.SilenceTresholdReached += delegate (ref cz.jaldefen.drariza.LVCSR.APITypes.LvcsrResponse r) { silences++; return false; };
+            d.Box.RecordingStarted();
+            LvcsrAPI.StartRecording(Path.GetTempPath(), new int[2], false, null);
+            d.Say(aLine);
+            Dictation.WaitFor(() => silences == 1);
+            LvcsrAPI.StopRecording(false);
+        }
+
+        [Fact]
+        public void ADocumentSavedAsLvcsrRtfOrTxtOpensWithTheSameTextAndTheArchiveWithItsWords()
+        {
+            using (Dictation d = new Dictation())
+            {
+                // .TXT is written in code page 1250 and read in the system's code page (1250 on a
+                // Czech Windows, UTF-8 under Mono here), so the text keeps to ASCII.
+                Dictate(d, "to je moje fotka");
+                string text = d.Box.Text;
+                string dir = Path.Combine(Path.GetTempPath(), "companions-doc-" + Guid.NewGuid());
+                Directory.CreateDirectory(dir);
+                foreach (string ext in new[] { ".LVCSR", ".RTF", ".TXT" })
+                {
+                    string file = Path.Combine(dir, "dokument" + ext);
+                    string setId;
+                    TSave_Words save = new TSave_Words { VocabularyName = LvcsrAPI.GetSetInfo(out setId).Name };
+                    save.VocabularyID = setId;
+                    Assert.True(d.Box.saveFile(file, ext, save));
+                    d.Box.ClearAll();
+                    TSave_Words loaded;
+                    Assert.True(d.Box.openFile(file, dir, ext, out loaded, true, true));
+                    Assert.Equal(text.TrimEnd(), d.Box.Text.TrimEnd());
+                    if (ext == ".LVCSR")
+                    {
+                        Assert.Equal(new[] { "to", "je", "moje", "fotka" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());
+                        Assert.True(File.Exists(d.Box.finalWords[0].sSource));
+                        Assert.Equal(Path.Combine(dir, Path.GetFileName(d.Box.finalWords[0].sSource)), d.Box.finalWords[0].sSource);
+                    }
+                    else Assert.Empty(d.Box.finalWords);
+                }
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void AVersion199ArchiveIsReadAndItsWordsConverted()
+        {
+            TSave_OldWords old = new TSave_OldWords { VocabularyID = "companions-cs", TextLength = 5 };
+            old.Words.Add(new Word { lWordID = 3, lStartPosition = 0, lLength = 5, sSource = "0.wav" });
+            MemoryStream words = new MemoryStream();
+            Universal.ObjectXmlSerializer<TSave_OldWords>.Save(old, words);
+            byte[] rtf = Encoding.ASCII.GetBytes("{\\rtf1 Dobry}");
+
+            string file = Path.GetTempFileName();
+            using (GZipStream gz = new GZipStream(File.Create(file), CompressionMode.Compress))
+            {
+                byte[] head = Encoding.ASCII.GetBytes("LVCSR FILE2\0");
+                gz.Write(head, 0, head.Length);
+                foreach (byte[] entry in new[] { words.ToArray(), rtf })
+                {
+                    byte[] size = Encoding.ASCII.GetBytes(entry.Length + "\0popis\0");
+                    gz.Write(size, 0, size.Length);
+                    gz.Write(entry, 0, entry.Length);
+                    gz.WriteByte(0);
+                }
+            }
+
+            GZiper.OpenArchive(file);
+            Assert.Equal(2, GZiper.lFilesCount);
+            TSave_Words converted = GZiper.GetMainData();
+            Assert.Equal("1.99", converted.ProgramVersion);
+            Assert.Equal("companions-cs", converted.VocabularyID);
+            Assert.Equal(3, converted.Words[0].lWordID);
+            MemoryStream main = new MemoryStream();
+            string description;
+            Assert.True(GZiper.ExtractFile("main.rtf", main, out description));
+            Assert.Equal("popis", description);
+            Assert.Equal("{\\rtf1 Dobry}", Encoding.ASCII.GetString(main.ToArray()));
+            GZiper.CloseArchive();
+            File.Delete(file);
+        }
+    }
+}
