@@ -1,0 +1,63 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using cz.jaldefen.drariza.LVCSR.API;
+using SearchableControls;
+using Xunit;
+
+namespace Companions.Tests
+{
+    [Collection("engine")]
+    public class TextBoxTests
+    {
+        private static void Dictate(Dictation d, string aLine)
+        {
+            int silences = 0;
+            d.Box.SilenceTresholdReached += delegate (ref cz.jaldefen.drariza.LVCSR.APITypes.LvcsrResponse r) { silences++; return false; };
+            d.Box.RecordingStarted();
+            LvcsrAPI.StartRecording(Path.GetTempPath(), new int[2], false, null);
+            d.Say(aLine);
+            Dictation.WaitFor(() => silences == 1);
+            LvcsrAPI.StopRecording(false);
+        }
+
+        [Fact]
+        public void FindSelectsTheNextMatchAndReplaceChangesIt()
+        {
+            using (Dictation d = new Dictation())
+            {
+                Dictate(d, "to je moje fotka a to je moje auto");
+                d.Box.Select(7, 0);
+                d.Box.findDialog_Show(true);
+                FindDialog find = Application.OpenForms.OfType<FindDialog>().Single();
+                Assert.Equal("moje", find.SearchText);
+                // The dialog's search starts after the word the caret was in.
+                find.Search();
+                int second = d.Box.Text.LastIndexOf("moje");
+                Assert.Equal(second, d.Box.SelectionStart);
+                Assert.Equal("moje", d.Box.SelectedText);
+                find.ReplaceText = "tvoje";
+                Assert.True(find.Replace());
+                Assert.Contains("a to je tvoje auto", d.Box.Text);
+                Assert.Equal(6, d.Box.SelectionStart);
+                Assert.Equal("moje", d.Box.SelectedText);
+                find.Close();
+            }
+        }
+
+        [Fact]
+        public void CopyThenPasteKeepsTheWordsWithTheText()
+        {
+            using (Dictation d = new Dictation())
+            {
+                Dictate(d, "dobrý den");
+                d.Box.CopyToClipboard(true);
+                d.Box.Select(d.Box.TextLength, 0);
+                d.Box.PasteFromClipboard();
+                Assert.Equal(4, d.Box.finalWords.Count);
+                Assert.Equal("den", d.Box.finalWords[3].chWord);
+                Assert.Equal("den", d.Box.Text.Substring(d.Box.finalWords[3].lStartPosition, d.Box.finalWords[3].lLength).ToLower());
+            }
+        }
+    }
+}
