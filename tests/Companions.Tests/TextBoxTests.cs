@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using cz.jaldefen.drariza.LVCSR.API;
 using SearchableControls;
+using cz.jaldefen.drariza.LVCSR.OtherTypes;
 using Xunit;
 
 namespace Companions.Tests
@@ -57,6 +59,21 @@ namespace Companions.Tests
                 Assert.Equal(4, d.Box.finalWords.Count);
                 Assert.Equal("den", d.Box.finalWords[3].chWord);
                 Assert.Equal("den", d.Box.Text.Substring(d.Box.finalWords[3].lStartPosition, d.Box.finalWords[3].lLength).ToLower());
+            }
+        }
+    
+
+        [Fact]
+        public void AUserWordReachesTheEngineAndIsRecognized()
+        {
+            using (Dictation d = new Dictation())
+            {
+                UserVocItem item = new UserVocItem { chWord = "Kuba", chAnnotation = " " };
+                item.lTranscriptions.Add("kuba");
+                d.Box.PrepareVocabularies(null, new List<List<UserVocItem>> { new List<UserVocItem> { item } }, new List<List<UserVocItem>> { new List<UserVocItem>() });
+                Dictate(d, "to je Kuba");
+                Assert.Equal(new[] { "to", "je", "Kuba" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());
+                Assert.StartsWith("To je Kuba", d.Box.Text);
             }
         }
     }
