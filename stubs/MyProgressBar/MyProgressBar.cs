@@ -42,6 +42,7 @@ namespace MyProgressBar
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            if (Width < 3 || Height < 3) return;
             Rectangle inner = new Rectangle(1, 1, Width - 2, Height - 2);
             float part = fMaximum > fMinimum ? (float)(fValue - fMinimum) / (fMaximum - fMinimum) : 0;
             bool vertical = OrientationStyle == OrientationStyles.Vertical;
@@ -55,6 +56,7 @@ namespace MyProgressBar
                 {
                     float from = i * dash;
                     float size = Math.Min(filled - from, dashes > 1 ? dash - 1 : dash);
+                    if (size <= 0) continue;
                     if (vertical) e.Graphics.FillRectangle(brush, inner.Left, inner.Bottom - from - size, inner.Width, size);
                     else e.Graphics.FillRectangle(brush, inner.Left + from, inner.Top, size, inner.Height);
                 }
