@@ -99,18 +99,19 @@ namespace Companions.Tests
         [Fact]
         public void AdaptationRunsThreeCyclesThenStopsAndTheAdaptedSetIsSavedOnExit()
         {
-            // Twenty confident words make a cycle; an utterance of five of them is one line.
-            string[] lines = { "a ale ano auto babička", "barva bratr byl byla bylo", "co dcera den děda děti", "dobrý dnes doma dům fotka" };
+            // Twenty confident words make a cycle; an utterance of four of them is one line (a long
+            // line trips Mono's text box when it wraps).
+            string[] lines = { "a ale ano auto", "babička barva bratr byl", "byla bylo co dcera", "den děda děti dobrý", "dnes doma dům fotka" };
             string message = null, saved;
             using (MainWindow w = new MainWindow())
             {
                 Assert.True(w.Get<ProgressBar>("tsAdaptationProgress").Visible);
-                for (int i = 0; i < 12; i++)
+                for (int i = 0; i < 15; i++)
                 {
-                    if (i == 11) Ui.WhenMessage(m => message = m);
-                    w.Say(string.Join(" ", lines[i % 4].Split(' ').Select(x => x + ":1")));
+                    if (i == 14) Ui.WhenMessage(m => message = m);
+                    w.Say(string.Join(" ", lines[i % 5].Split(' ').Select(x => x + ":1")));
                     MainWindow.WaitFor(() => w.Get<RichTextBox>("rbHistory").Lines.Count(l => l.StartsWith("Uživatel:")) == i + 1 && !w.Form.recordingPaused && !w.Form.adaptRunning);
-                    if (i % 4 == 3 && i < 11) Assert.Equal("Adaptace " + (i / 4 + 2) + "/3", w.Get<Label>("tsAdaptationLabel").Text);
+                    if (i % 5 == 4 && i < 14) Assert.Equal("Adaptace " + (i / 5 + 2) + "/3", w.Get<Label>("tsAdaptationLabel").Text);
                 }
                 Assert.Equal(3, LvcsrAPI.LvcsrAPIWrapper.GetLabelerAdaptationIteration(0));
                 Assert.StartsWith("Akustický model je již dostatečně zadaptován", message);
