@@ -42,6 +42,8 @@ namespace Companions.Tests
                     string setId;
                     TSave_Words save = new TSave_Words { VocabularyName = LvcsrAPI.GetSetInfo(out setId).Name };
                     save.VocabularyID = setId;
+                    // The text's length as an insertion puts it in: without the final line break.
+                    save.TextLength = d.Box.Text.TrimEnd('\n').Length;
                     Assert.True(d.Box.saveFile(file, ext, save));
                     d.Box.ClearAll();
                     TSave_Words loaded;
@@ -55,6 +57,15 @@ namespace Companions.Tests
                     }
                     else Assert.Empty(d.Box.finalWords);
                 }
+
+                // Inserting the archive before the text shifts the words after it.
+                d.Box.ClearAll();
+                Dictate(d, "dobrý den");
+                d.Box.Select(0, 0);
+                Assert.True(d.Box.insertFile(Path.Combine(dir, "dokument.LVCSR"), dir, true, true));
+                Assert.Equal(new[] { "to", "je", "moje", "fotka", "dobrý", "den" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());
+                Word den = d.Box.finalWords[5];
+                Assert.Equal("den", d.Box.Text.Substring(den.lStartPosition, den.lLength));
                 Directory.Delete(dir, true);
             }
         }
