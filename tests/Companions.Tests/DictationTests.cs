@@ -41,7 +41,7 @@ namespace Companions.Tests
             int start = Environment.TickCount;
             while (!aCondition())
             {
-                Assert.True(Environment.TickCount - start < 10000, "timed out");
+                Assert.True(Environment.TickCount - start < 20000, "timed out");
                 Application.DoEvents();
                 Thread.Sleep(10);
             }

@@ -50,7 +50,15 @@ namespace Companions.Tests
             Form.Show();
             // Without an Inamode server the program answers the user itself (the menu item "wait for Inamode" off).
             Get<ToolStripMenuItem>("tsmWaitForInamode").Checked = false;
-            WaitFor(() => Get<Button>("buStart").Text.EndsWith("Stop") && Get<Label>("lFotoIndex").Text == "[1/2]" && !Get<Panel>("panelWorking").Visible && LvcsrAPI.LVCSRStarted);
+            try
+            {
+                WaitFor(() => Get<Button>("buStart").Text.EndsWith("Stop") && Get<Label>("lFotoIndex").Text == "[1/2]" && !Get<Panel>("panelWorking").Visible && LvcsrAPI.LVCSRStarted);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         public static void AddUser(string aFirstName, string aSurname, string aLogin, string aPhotos)
