@@ -36,6 +36,20 @@ namespace Companions.Tests
             File.AppendAllText(SpeechFile, aLine + "\n");
         }
 
+        /// <summary>
+        /// One utterance dictated into the box, recording from its start to its silence.
+        /// </summary>
+        public void Dictate(string aLine)
+        {
+            int silences = 0;
+            Box.SilenceTresholdReached += delegate (ref LvcsrResponse r) { silences++; return false; };
+            Box.RecordingStarted();
+            LvcsrAPI.StartRecording(Path.GetTempPath(), new int[2], false, null);
+            Say(aLine);
+            WaitFor(() => silences == 1);
+            LvcsrAPI.StopRecording(false);
+        }
+
         public static void WaitFor(Func<bool> aCondition)
         {
             int start = Environment.TickCount;

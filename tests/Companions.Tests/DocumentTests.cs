@@ -14,17 +14,6 @@ namespace Companions.Tests
     [Collection("engine")]
     public class DocumentTests
     {
-        private static void Dictate(Dictation d, string aLine)
-        {
-            int silences = 0;
-            d.Box.SilenceTresholdReached += delegate (ref cz.jaldefen.drariza.LVCSR.APITypes.LvcsrResponse r) { silences++; return false; };
-            d.Box.RecordingStarted();
-            LvcsrAPI.StartRecording(Path.GetTempPath(), new int[2], false, null);
-            d.Say(aLine);
-            Dictation.WaitFor(() => silences == 1);
-            LvcsrAPI.StopRecording(false);
-        }
-
         [Fact]
         public void ADocumentSavedAsLvcsrRtfOrTxtOpensWithTheSameTextAndTheArchiveWithItsWords()
         {
@@ -32,7 +21,7 @@ namespace Companions.Tests
             {
                 // .TXT is written in code page 1250 and read in the system's code page (1250 on a
                 // Czech Windows, UTF-8 under Mono here), so the text keeps to ASCII.
-                Dictate(d, "to je moje fotka");
+                d.Dictate("to je moje fotka");
                 string text = d.Box.Text;
                 string dir = Path.Combine(Path.GetTempPath(), "companions-doc-" + Guid.NewGuid());
                 Directory.CreateDirectory(dir);
@@ -60,7 +49,7 @@ namespace Companions.Tests
 
                 // Inserting the archive before the text shifts the words after it.
                 d.Box.ClearAll();
-                Dictate(d, "dobrý den");
+                d.Dictate("dobrý den");
                 d.Box.Select(0, 0);
                 Assert.True(d.Box.insertFile(Path.Combine(dir, "dokument.LVCSR"), dir, true, true));
                 Assert.Equal(new[] { "to", "je", "moje", "fotka", "dobrý", "den" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());

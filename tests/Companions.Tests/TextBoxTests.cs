@@ -12,23 +12,12 @@ namespace Companions.Tests
     [Collection("engine")]
     public class TextBoxTests
     {
-        private static void Dictate(Dictation d, string aLine)
-        {
-            int silences = 0;
-            d.Box.SilenceTresholdReached += delegate (ref cz.jaldefen.drariza.LVCSR.APITypes.LvcsrResponse r) { silences++; return false; };
-            d.Box.RecordingStarted();
-            LvcsrAPI.StartRecording(Path.GetTempPath(), new int[2], false, null);
-            d.Say(aLine);
-            Dictation.WaitFor(() => silences == 1);
-            LvcsrAPI.StopRecording(false);
-        }
-
         [Fact]
         public void FindSelectsTheNextMatchAndReplaceChangesIt()
         {
             using (Dictation d = new Dictation())
             {
-                Dictate(d, "to je moje fotka a to je moje auto");
+                d.Dictate("to je moje fotka a to je moje auto");
                 d.Box.Select(7, 0);
                 d.Box.findDialog_Show(true);
                 FindDialog find = Application.OpenForms.OfType<FindDialog>().Single();
@@ -52,7 +41,7 @@ namespace Companions.Tests
         {
             using (Dictation d = new Dictation())
             {
-                Dictate(d, "dobrý den");
+                d.Dictate("dobrý den");
                 d.Box.CopyToClipboard(true);
                 d.Box.Select(d.Box.TextLength, 0);
                 d.Box.PasteFromClipboard();
@@ -71,7 +60,7 @@ namespace Companions.Tests
                 UserVocItem item = new UserVocItem { chWord = "Kuba", chAnnotation = " " };
                 item.lTranscriptions.Add("kuba");
                 d.Box.PrepareVocabularies(null, new List<List<UserVocItem>> { new List<UserVocItem> { item } }, new List<List<UserVocItem>> { new List<UserVocItem>() });
-                Dictate(d, "to je Kuba");
+                d.Dictate("to je Kuba");
                 Assert.Equal(new[] { "to", "je", "Kuba" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());
                 Assert.StartsWith("To je Kuba", d.Box.Text);
             }
