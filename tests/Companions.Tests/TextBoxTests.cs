@@ -50,7 +50,27 @@ namespace Companions.Tests
                 Assert.Equal("den", d.Box.Text.Substring(d.Box.finalWords[3].lStartPosition, d.Box.finalWords[3].lLength).ToLower());
             }
         }
-    
+
+        [Fact]
+        public void PlaybackHighlightsEachWordInTurnAndRunsToItsEnd()
+        {
+            using (Dictation d = new Dictation())
+            {
+                d.Dictate("dobrý den");
+                // The main window sets this when the engine reports that it started.
+                LvcsrAPI.LVCSRStarted = true;
+                d.Box.Select(3, 0);
+                List<int> highlighted = new List<int>();
+                d.Box.SelectionChanged += delegate { if (d.Box.stavSoundPlaying) highlighted.Add(d.Box.SelectionStart); };
+                bool ended = false;
+                d.Box.SoundPlayEnded += delegate { ended = true; };
+                d.Box.PlaySoundOnWords(d.Box.TextLength, 0, true);
+                Dictation.WaitFor(() => ended);
+                Assert.False(d.Box.stavSoundPlaying);
+                Assert.Equal(new[] { 0, 6 }, highlighted.Distinct().ToArray());
+                Assert.Equal(3, d.Box.SelectionStart);
+            }
+        }
 
         [Fact]
         public void AUserWordReachesTheEngineAndIsRecognized()
