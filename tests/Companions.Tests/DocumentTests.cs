@@ -60,6 +60,39 @@ namespace Companions.Tests
         }
 
         [Fact]
+        public void AnArchiveOfAnotherSetGoesToOpenSetOrOpensInThisOneAndAnUnknownTypeIsNotSaved()
+        {
+            using (Dictation d = new Dictation())
+            {
+                d.Dictate("dobrý den");
+                string dir = Path.Combine(Path.GetTempPath(), "companions-doc-" + Guid.NewGuid());
+                Directory.CreateDirectory(dir);
+                string file = Path.Combine(dir, "jiny.LVCSR");
+                TSave_Words save = new TSave_Words { VocabularyID = "jiny-komplet", VocabularyName = "Jiný komplet", TextLength = d.Box.TextLength };
+                string message = null;
+                Ui.WhenMessage(m => message = m);
+                Assert.False(d.Box.saveFile(Path.Combine(dir, "jiny.DOC"), ".DOC", save));
+                Assert.Equal("Neznámý typ souboru", message);
+                Assert.True(d.Box.saveFile(file, ".LVCSR", save));
+
+                TSave_Words loaded;
+                string asked = null;
+                bool otherSetInstalled = true;
+                d.Box.OpenSet += (aName, aFile) => { asked = aName + "|" + aFile; return otherSetInstalled; };
+                Assert.False(d.Box.openFile(file, dir, ".LVCSR", out loaded, true, true));
+                Assert.Equal("Jiný komplet|" + file, asked);
+                Assert.Empty(d.Box.finalWords);
+
+                otherSetInstalled = false;
+                Ui.WhenMessage(m => message = m);
+                Assert.True(d.Box.openFile(file, dir, ".LVCSR", out loaded, true, true));
+                Assert.StartsWith("Tento soubor je určen pro komplet \"Jiný komplet\"", message);
+                Assert.Equal(new[] { "dobrý", "den" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void AVersion199ArchiveIsReadAndItsWordsConverted()
         {
             TSave_OldWords old = new TSave_OldWords { VocabularyID = "companions-cs", TextLength = 5 };

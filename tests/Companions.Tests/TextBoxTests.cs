@@ -37,6 +37,26 @@ namespace Companions.Tests
         }
 
         [Fact]
+        public void FindNextCommasSelectsTheNextRunOfDotsAndWrapsAround()
+        {
+            using (Dictation d = new Dictation())
+            {
+                d.Dictate("dobrý den");
+                d.Box.AppendText("a ..... b ....");
+                int first = d.Box.Text.IndexOf("....."), second = d.Box.Text.LastIndexOf("....");
+                d.Box.Select(0, 0);
+                d.Box.FindNextCommas(true);
+                Assert.Equal(new[] { first, 5 }, new[] { d.Box.SelectionStart, d.Box.SelectionLength });
+                d.Box.FindNextCommas(true);
+                Assert.Equal(new[] { second, 4 }, new[] { d.Box.SelectionStart, d.Box.SelectionLength });
+                d.Box.FindNextCommas(true);
+                Assert.Equal(new[] { first, 5 }, new[] { d.Box.SelectionStart, d.Box.SelectionLength });
+                d.Box.FindNextCommas(false);
+                Assert.Equal(new[] { second, 4 }, new[] { d.Box.SelectionStart, d.Box.SelectionLength });
+            }
+        }
+
+        [Fact]
         public void CopyThenPasteKeepsTheWordsWithTheText()
         {
             using (Dictation d = new Dictation())
@@ -73,16 +93,17 @@ namespace Companions.Tests
         }
 
         [Fact]
-        public void AUserWordReachesTheEngineAndIsRecognized()
+        public void AUserWordReachesTheEngineAndIsRecognizedAndAReplaceWordPrintsItsUserForm()
         {
             using (Dictation d = new Dictation())
             {
                 UserVocItem item = new UserVocItem { chWord = "Kuba", chAnnotation = " " };
                 item.lTranscriptions.Add("kuba");
-                d.Box.PrepareVocabularies(null, new List<List<UserVocItem>> { new List<UserVocItem> { item } }, new List<List<UserVocItem>> { new List<UserVocItem>() });
-                d.Dictate("to je Kuba");
-                Assert.Equal(new[] { "to", "je", "Kuba" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());
-                Assert.StartsWith("To je Kuba", d.Box.Text);
+                List<ReplaceWord> replace = new List<ReplaceWord> { new ReplaceWord { lWordText = "fotka", lUserText = "fotografie" } };
+                d.Box.PrepareVocabularies(new List<List<ReplaceWord>> { replace }, new List<List<UserVocItem>> { new List<UserVocItem> { item } }, new List<List<UserVocItem>> { new List<UserVocItem>() });
+                d.Dictate("to je Kuba fotka");
+                Assert.Equal(new[] { "to", "je", "Kuba", "fotografie" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());
+                Assert.StartsWith("To je Kuba fotografie", d.Box.Text);
             }
         }
     }
