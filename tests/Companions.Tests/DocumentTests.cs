@@ -74,6 +74,8 @@ namespace Companions.Tests
                 Assert.False(d.Box.saveFile(Path.Combine(dir, "jiny.DOC"), ".DOC", save));
                 Assert.Equal("Neznámý typ souboru", message);
                 Assert.True(d.Box.saveFile(file, ".LVCSR", save));
+                Assert.Equal("Jiný komplet", d.Box.checkFileData(file).VocabularyName);
+                Assert.Null(d.Box.checkFileData(Path.Combine(dir, "jiny.DOC")));
 
                 TSave_Words loaded;
                 string asked = null;
