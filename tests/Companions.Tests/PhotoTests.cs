@@ -83,6 +83,30 @@ namespace Companions.Tests
         }
 
         [Fact]
+        public void AMissingFolderOrAnUnreachablePageGivesTheMessageAndTheOptionsAgain()
+        {
+            using (MainWindow w = new MainWindow())
+            using (ActivationServer www = new ActivationServer("1.0.0.0+1"))
+            {
+                MainWindow.WaitFor(() => !w.Get<ProgressBar>("pPhotoLoading").Visible);
+                string missing = Path.Combine(w.Photos, "chybí"), message = null;
+                bool optionsAgain = false;
+                Action expectMessage = () => Ui.WhenMessage(m => { message = m; Ui.WhenShown<foSettings>(f => { optionsAgain = true; f.Close(); }); });
+                expectMessage();
+                ChooseSource(w, TSave_UserSettings.Source.DIR, missing);
+                Assert.Equal("Složka s fotkami '" + missing + "' neexistuje.", message);
+                Assert.True(optionsAgain);
+
+                optionsAgain = false;
+                expectMessage();
+                ChooseSource(w, TSave_UserSettings.Source.HTML, "http://localhost:" + www.Server.Port + "/chybi.html");
+                Assert.Equal("Tato stránka neexistuje nebo ji nelze načíst.", message);
+                Assert.True(optionsAgain);
+                Assert.Equal("[0/0]", w.Get<Label>("lFotoIndex").Text);
+            }
+        }
+
+        [Fact]
         public void AFlickrAlbumIsReadFromAllItsPagesWithDuplicateTitlesNumbered()
         {
             using (MainWindow w = new MainWindow())
@@ -99,6 +123,35 @@ namespace Companions.Tests
                 Assert.Equal(new[] { "Hrad", "Hrad 2", "Les & louka" }, w.Form.currentList.fileList.Select(p => p.name).ToArray());
                 Assert.Equal(host + "c.jpg", w.Form.currentList.fileList[2].source);
                 Assert.Contains(www.Server.Requests, r => r == "GET http://www.flickr.com/photos/tester/page2");
+            }
+        }
+
+        [Fact]
+        public void AnExifOrientationTurnsThePhoto()
+        {
+            using (MainWindow w = new MainWindow())
+            {
+                // A JPEG of 40 x 20 whose EXIF orientation (6) asks for a quarter turn.
+                MemoryStream jpeg = new MemoryStream();
+                using (Bitmap b = new Bitmap(40, 20)) b.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+                byte[] plain = jpeg.ToArray();
+                byte[] exif = { 0xFF, 0xE1, 0, 34, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0, 0x49, 0x49, 0x2A, 0, 8, 0, 0, 0, 1, 0, 0x12, 0x01, 3, 0, 1, 0, 0, 0, 6, 0, 0, 0, 0, 0, 0, 0 };
+                string dir = Path.Combine(Path.GetTempPath(), "companions-exif"), file = Path.Combine(dir, "otočená.jpg");
+                Directory.CreateDirectory(dir);
+                File.WriteAllBytes(file, plain.Take(2).Concat(exif).Concat(plain.Skip(2)).ToArray());
+                Action shown = () => MainWindow.WaitFor(() => !w.Get<ProgressBar>("pPhotoLoading").Visible);
+                shown();
+                ChooseSource(w, TSave_UserSettings.Source.DIR, dir);
+                shown();
+
+                // Mono's picture box loads from a stream, and libgdiplus reads EXIF only from a
+                // file, so the handler gets the photo as the .NET picture box hands it over.
+                PictureBox box = w.Get<PictureBox>("imPhoto");
+                box.Image = System.Drawing.Image.FromFile(file);
+                typeof(foMain).GetField("imPhotoLoadingCnt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(w.Form, 1);
+                w.Call("imPhoto_LoadCompleted", box, new System.ComponentModel.AsyncCompletedEventArgs(null, false, null));
+                Assert.Equal(new Size(20, 40), box.Image.Size);
+                Directory.Delete(dir, true);
             }
         }
     }
