@@ -39,6 +39,9 @@ namespace Companions.Tests
             AddUser("Jan", "Novák", "jan", Photos);
             File.Delete(foInamodeSettings.FileName);
             Settings.Now.CurrentSettingsName = "Jan Novák";
+            // A fresh program holds no user's settings yet; the previous window's would be saved
+            // over the user's file when the user is selected.
+            Settings.Now.CurrentSettings = null;
             Settings.Now.AutoSelectLastUserSet = true;
             Settings.Now.CheckForUpdates = false;
             LvcsrAPI.LVCSRStarted = true;
