@@ -1,3 +1,4 @@
+using System.Collections;
 using System;
 using System.Drawing;
 using System.IO;
@@ -94,10 +95,37 @@ namespace Companions.Tests
             Dictation.WaitFor(aCondition);
         }
 
+        /// <summary>
+        /// Mono keeps the records of destroyed X windows ("zombies") and still paints them from the
+        /// next window's message loop, where libgdiplus fails on the missing window and at times
+        /// crashes. A program ends with its window; the tests start the next one in the same process.
+        /// </summary>
+        private static void ForgetDestroyedWindows()
+        {
+            Type hwndType = typeof(Form).Assembly.GetType("System.Windows.Forms.Hwnd");
+            Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            if (hwndType == null || x11 == null) return;
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
+            FieldInfo zombie = hwndType.GetField("zombie", any);
+            Hashtable windows = (Hashtable)hwndType.GetField("windows", any).GetValue(null);
+            lock (windows)
+                foreach (object key in new ArrayList(windows.Keys))
+                    if ((bool)zombie.GetValue(windows[key])) windows.Remove(key);
+            foreach (object queue in ((Hashtable)x11.GetField("MessageQueues", any).GetValue(null)).Values)
+            {
+                object paint = queue.GetType().GetField("paint", any).GetValue(queue);
+                ArrayList hwnds = (ArrayList)paint.GetType().GetField("hwnds", any).GetValue(paint);
+                lock (hwnds)
+                    foreach (object hwnd in hwnds.ToArray())
+                        if ((bool)zombie.GetValue(hwnd)) hwnds.Remove(hwnd);
+            }
+        }
+
         public void Dispose()
         {
             if (!Form.IsDisposed) Form.Close();
             WaitFor(() => Form.IsDisposed && !LvcsrAPI.LVCSRStarted);
+            ForgetDestroyedWindows();
             File.Delete(SpeechFile);
         }
     }
