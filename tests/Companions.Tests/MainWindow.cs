@@ -33,6 +33,7 @@ namespace Companions.Tests
         {
             Hosts.HaptekStandIn.Install("4.10", Path.GetTempPath());
             Environment.SetEnvironmentVariable("LVCSR_SPEECH_FILE", SpeechFile);
+            if (Directory.Exists(Photos)) Directory.Delete(Photos, true);
             Directory.CreateDirectory(Path.Combine(Photos, "výlet"));
             using (Bitmap b = new Bitmap(120, 100)) b.Save(Path.Combine(Photos, "hrad.png"));
             using (Bitmap b = new Bitmap(120, 100)) b.Save(Path.Combine(Photos, "výlet", "les.png"));
