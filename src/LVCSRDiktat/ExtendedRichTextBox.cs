@@ -159,9 +159,6 @@ namespace LVCSRDiktat
         }
 
         /// <summary>
-        /// Begins a change of the text without redrawing.
-        /// </summary>
-        /// <summary>
         /// Select(start, length) with a negative length selects backwards from start on .NET, and
         /// a start past the end of the text selects nothing there. Mono throws instead, after it
         /// has already moved the start to at most the end of the text; this keeps .NET's result.
@@ -181,6 +178,9 @@ namespace LVCSRDiktat
             }
         }
 
+        /// <summary>
+        /// Begins a change of the text without redrawing.
+        /// </summary>
         public virtual void TextUpdateBegin()
         {
             SuspendLayout();
