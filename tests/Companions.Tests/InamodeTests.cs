@@ -72,8 +72,7 @@ namespace Companions.Tests
             using (Conversation c = new Conversation())
             {
                 Label index = c.Window.Get<Label>("lFotoIndex");
-                // Mono's picture box loads one photo at a time: the first one is shown first.
-                MainWindow.WaitFor(() => !c.Window.Get<ProgressBar>("pPhotoLoading").Visible);
+                c.Window.WaitForPhoto();
                 c.Server.RequestPhotoChange("next");
                 MainWindow.WaitFor(() => index.Text == "[2/2]" && c.Log.Contains("action=\"next\" login=\"jan\" photo_id=\"výlet\\les.png\" initiator=\"dm\" index=\"2\" count=\"2\""));
                 c.Server.RequestPhotoChange("jump hrad.png");

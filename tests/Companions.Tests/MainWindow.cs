@@ -1,5 +1,5 @@
-using System.Collections;
 using System;
+using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -94,6 +94,14 @@ namespace Companions.Tests
         public static void WaitFor(Func<bool> aCondition)
         {
             Dictation.WaitFor(aCondition);
+        }
+
+        /// <summary>
+        /// Waits until the photo being loaded is shown: Mono's picture box loads one photo at a time.
+        /// </summary>
+        public void WaitForPhoto()
+        {
+            WaitFor(() => !Get<ProgressBar>("pPhotoLoading").Visible);
         }
 
         /// <summary>

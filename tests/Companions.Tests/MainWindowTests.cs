@@ -164,7 +164,7 @@ namespace Companions.Tests
             string user, cache;
             using (MainWindow w = new MainWindow())
             {
-                MainWindow.WaitFor(() => !w.Get<ProgressBar>("pPhotoLoading").Visible);
+                w.WaitForPhoto();
                 w.Call("buNextFoto_Click", null, EventArgs.Empty);
                 Settings.Now.CurrentSettings.lSoundVolume = 0.3f;
                 user = Path.Combine(Settings.Now.CurrentSettingsPath, "settings.xml");

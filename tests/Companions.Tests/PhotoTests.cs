@@ -33,20 +33,18 @@ namespace Companions.Tests
             using (MainWindow w = new MainWindow())
             {
                 Label index = w.Get<Label>("lFotoIndex");
-                // Mono's picture box loads one photo at a time: wait as a user looks at each.
-                Action shown = () => MainWindow.WaitFor(() => !w.Get<ProgressBar>("pPhotoLoading").Visible);
-                shown();
+                w.WaitForPhoto();
                 w.Call("buPrevFoto_Click", null, EventArgs.Empty);
                 Assert.Equal("[2/2]", index.Text);
-                shown();
+                w.WaitForPhoto();
                 w.Call("buNextFoto_Click", null, EventArgs.Empty);
                 Assert.Equal("[1/2]", index.Text);
-                shown();
+                w.WaitForPhoto();
 
                 Image(Path.Combine(w.Photos, "nová.png"), 120, 100);
                 ChooseSource(w, TSave_UserSettings.Source.DIR, w.Photos);
                 Assert.Equal("[1/2]", index.Text);
-                shown();
+                w.WaitForPhoto();
                 ChooseSource(w, TSave_UserSettings.Source.DIR, w.Photos + Path.DirectorySeparatorChar);
                 Assert.Equal("[1/3]", index.Text);
                 File.Delete(Path.Combine(w.Photos, "nová.png"));
@@ -88,7 +86,7 @@ namespace Companions.Tests
             using (MainWindow w = new MainWindow())
             using (ActivationServer www = new ActivationServer("1.0.0.0+1"))
             {
-                MainWindow.WaitFor(() => !w.Get<ProgressBar>("pPhotoLoading").Visible);
+                w.WaitForPhoto();
                 string missing = Path.Combine(w.Photos, "chybí"), message = null;
                 bool optionsAgain = false;
                 Action expectMessage = () => Ui.WhenMessage(m => { message = m; Ui.WhenShown<foSettings>(f => { optionsAgain = true; f.Close(); }); });
@@ -139,10 +137,9 @@ namespace Companions.Tests
                 string dir = Path.Combine(Path.GetTempPath(), "companions-exif"), file = Path.Combine(dir, "otočená.jpg");
                 Directory.CreateDirectory(dir);
                 File.WriteAllBytes(file, plain.Take(2).Concat(exif).Concat(plain.Skip(2)).ToArray());
-                Action shown = () => MainWindow.WaitFor(() => !w.Get<ProgressBar>("pPhotoLoading").Visible);
-                shown();
+                w.WaitForPhoto();
                 ChooseSource(w, TSave_UserSettings.Source.DIR, dir);
-                shown();
+                w.WaitForPhoto();
 
                 // Mono's picture box loads from a stream, and libgdiplus reads EXIF only from a
                 // file, so the handler gets the photo as the .NET picture box hands it over.
