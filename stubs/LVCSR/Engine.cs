@@ -270,8 +270,12 @@ namespace LVCSR
         private static void SendBrokenResult()
         {
             breakRequested = false;
-            List<ResultWord> words = new List<ResultWord>(currentWords);
-            currentWords.Clear();
+            List<ResultWord> words;
+            lock (locker)
+            {
+                words = new List<ResultWord>(currentWords);
+                currentWords.Clear();
+            }
             SendResult(words, 0, (short)(RESULT_BROKEN | (IsSet(STATUS_RECORDING) ? RESULT_RECORDING : 0)));
         }
 
