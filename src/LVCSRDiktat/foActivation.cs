@@ -613,7 +613,6 @@ namespace LVCSRDiktat
             // 
             // buOK
             // 
-            this.buOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buOK.Image = global::Universal.UniversalResources.button_ok;
             this.buOK.ImageAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.buOK.Location = new System.Drawing.Point(358, 205);
@@ -650,7 +649,6 @@ namespace LVCSRDiktat
             // 
             // buOffline
             // 
-            this.buOffline.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buOffline.ImageAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.buOffline.Location = new System.Drawing.Point(358, 270);
             this.buOffline.Name = "buOffline";

@@ -198,7 +198,6 @@ namespace LVCSRDiktat
             // buOK
             // 
             this.buOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.buOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buOK.Image = Universal.UniversalResources.button_ok;
             this.buOK.ImageAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.buOK.Location = new System.Drawing.Point(220, 181);

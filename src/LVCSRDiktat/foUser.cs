@@ -84,9 +84,8 @@ namespace LVCSRDiktat
 
         private void buOK_Click(object sender, EventArgs e)
         {
-            // buOK's designer DialogResult is OK, so clicking it would close the dialog at once.
-            // Resetting to None keeps the dialog open unless the switch reaches the OK assignment
-            // below.
+            // buOK has no DialogResult of its own: the dialog stays open unless the switch reaches
+            // the OK assignment below.
             DialogResult = DialogResult.None;
 
             ListViewItem selUser = null;

@@ -44,21 +44,28 @@ namespace Companions.Tests
             {
                 Settings.Now.pchProductNumber = null;
                 string empty = null, online = null, offline = null, confirmation = null;
+                // Each refusal is read on the next turn of the dialog's message loop: the dialog is still open.
                 Ui.WhenShown<foActivation>(f =>
                 {
                     empty = f.rbError.Text;
                     Ui.Find<TextBox>(f, "tProductNumber").Text = "ABC-123";
                     Ui.Find<Button>(f, "buOK").PerformClick();
-                    online = f.rbError.Text;
-                    Ui.WhenShown<foOfflineActivation>(o =>
+                    Ui.WhenShown<foActivation>(g =>
                     {
-                        confirmation = Ui.Find<TextBox>(o, "tConfirmationNumber").Text;
-                        Ui.Find<TextBox>(o, "tRegistrationNumber").Text = "1234-5678";
-                        o.AcceptButton.PerformClick();
-                    });
-                    Ui.Find<Button>(f, "buOffline").PerformClick();
-                    offline = f.rbError.Text;
-                    Ui.Find<Button>(f, "buStorno").PerformClick();
+                        online = f.rbError.Text;
+                        Ui.WhenShown<foOfflineActivation>(o =>
+                        {
+                            confirmation = Ui.Find<TextBox>(o, "tConfirmationNumber").Text;
+                            Ui.Find<TextBox>(o, "tRegistrationNumber").Text = "1234-5678";
+                            o.AcceptButton.PerformClick();
+                        });
+                        Ui.Find<Button>(f, "buOffline").PerformClick();
+                        Ui.WhenShown<foActivation>(h =>
+                        {
+                            offline = f.rbError.Text;
+                            Ui.Find<Button>(f, "buStorno").PerformClick();
+                        }, h => h == f);
+                    }, g => g == f);
                 });
 
                 Assert.False(Activate.ActivateSet(null, Path.Combine(Settings.DirMain, "companions.set")));

@@ -54,17 +54,22 @@ namespace Companions.Tests
                 Ui.WhenShown<foUser>(f =>
                 {
                     Ui.Find<ListView>(f, "listUsers").Items.Cast<ListViewItem>().Last().Selected = true;
-                    Ui.WhenMessage(m => empty = m);
-                    Ui.Find<Button>(f, "buAddUser").PerformClick();
-                    Ui.Find<TextBox>(f, "tFirstName").Text = "Eva";
-                    Ui.Find<TextBox>(f, "tSurname").Text = "Malá";
-                    Ui.Find<TextBox>(f, "tLogin").Text = "eva";
-                    Ui.Find<ComboBox>(f, "tSex").Text = "Žena";
-                    Ui.Find<Button>(f, "buAddUser").PerformClick();
-                    Ui.WhenMessage(m => exists = m);
-                    Ui.Find<Button>(f, "buAddUser").Enabled = true;
-                    Ui.Find<Button>(f, "buAddUser").PerformClick();
+                    // OK on "< nový >" selects nobody: the dialog stays open for the next turn of its loop.
                     Ui.Find<Button>(f, "buOK").PerformClick();
+                    Ui.WhenShown<foUser>(g =>
+                    {
+                        Ui.WhenMessage(m => empty = m);
+                        Ui.Find<Button>(f, "buAddUser").PerformClick();
+                        Ui.Find<TextBox>(f, "tFirstName").Text = "Eva";
+                        Ui.Find<TextBox>(f, "tSurname").Text = "Malá";
+                        Ui.Find<TextBox>(f, "tLogin").Text = "eva";
+                        Ui.Find<ComboBox>(f, "tSex").Text = "Žena";
+                        Ui.Find<Button>(f, "buAddUser").PerformClick();
+                        Ui.WhenMessage(m => exists = m);
+                        Ui.Find<Button>(f, "buAddUser").Enabled = true;
+                        Ui.Find<Button>(f, "buAddUser").PerformClick();
+                        Ui.Find<Button>(f, "buOK").PerformClick();
+                    }, g => g == f);
                 });
                 using (foUser dialog = new foUser()) Assert.Equal(DialogResult.OK, dialog.ShowDialog(w.Form, false));
                 Assert.Equal("Zadejte vaše jméno, příjmení a login.", empty);
