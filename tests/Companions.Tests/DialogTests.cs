@@ -76,7 +76,8 @@ namespace Companions.Tests
             });
             using (foAbout about = new foAbout()) about.ShowDialog(null, null, PictureBoxSizeMode.Normal, true);
             Assert.Equal("Companions", product);
-            Assert.StartsWith("Verze " + Universal.AssemblyInfo.AssemblyVersion + " ze dne ", version);
+            string built = File.GetLastWriteTime(typeof(foAbout).Assembly.Location).ToString("dd.MM.yyyy");
+            Assert.StartsWith("Verze " + Universal.AssemblyInfo.AssemblyVersion + " ze dne " + built + ",", version);
             Assert.EndsWith(", LVCSR 1.0.0.0 build 1", version);
         }
     }
