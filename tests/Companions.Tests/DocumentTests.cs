@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using cz.jaldefen.drariza.LVCSR.API;
 using cz.jaldefen.drariza.LVCSR.OtherTypes;
@@ -95,7 +96,7 @@ namespace Companions.Tests
         }
 
         [Fact]
-        public void AVersion199ArchiveIsReadAndItsWordsConverted()
+        public void AVersion199ArchiveIsReadAndItsWordsConvertedAndASecondArchiveGetsItsOwnSources()
         {
             TSave_OldWords old = new TSave_OldWords { VocabularyID = "companions-cs", TextLength = 5 };
             old.Words.Add(new Word { lWordID = 3, lStartPosition = 0, lLength = 5, sSource = "0.wav" });
@@ -103,22 +104,28 @@ namespace Companions.Tests
             Universal.ObjectXmlSerializer<TSave_OldWords>.Save(old, words);
             byte[] rtf = Encoding.ASCII.GetBytes("{\\rtf1 Dobry}");
 
-            string file = Path.GetTempFileName();
-            using (GZipStream gz = new GZipStream(File.Create(file), CompressionMode.Compress))
+            // The word list, the text, then the sources, each as size, description and data.
+            Func<string[], string> archive = sources =>
             {
-                byte[] head = Encoding.ASCII.GetBytes("LVCSR FILE2\0");
-                gz.Write(head, 0, head.Length);
-                foreach (byte[] entry in new[] { words.ToArray(), rtf })
+                string file = Path.GetTempFileName();
+                using (GZipStream gz = new GZipStream(File.Create(file), CompressionMode.Compress))
                 {
-                    byte[] size = Encoding.ASCII.GetBytes(entry.Length + "\0popis\0");
-                    gz.Write(size, 0, size.Length);
-                    gz.Write(entry, 0, entry.Length);
-                    gz.WriteByte(0);
+                    byte[] head = Encoding.ASCII.GetBytes("LVCSR FILE" + (2 + sources.Length) + "\0");
+                    gz.Write(head, 0, head.Length);
+                    foreach (byte[] entry in new[] { words.ToArray(), rtf }.Concat(sources.Select(Encoding.ASCII.GetBytes)))
+                    {
+                        byte[] size = Encoding.ASCII.GetBytes(entry.Length + "\0popis\0");
+                        gz.Write(size, 0, size.Length);
+                        gz.Write(entry, 0, entry.Length);
+                        gz.WriteByte(0);
+                    }
                 }
-            }
+                return file;
+            };
+            string first = archive(new[] { "zvuk 0" }), second = archive(new[] { "zvuk A", "zvuk B" });
 
-            GZiper.OpenArchive(file);
-            Assert.Equal(2, GZiper.lFilesCount);
+            GZiper.OpenArchive(first);
+            Assert.Equal(3, GZiper.lFilesCount);
             TSave_Words converted = GZiper.GetMainData();
             Assert.Equal("1.99", converted.ProgramVersion);
             Assert.Equal("companions-cs", converted.VocabularyID);
@@ -128,8 +135,14 @@ namespace Companions.Tests
             Assert.True(GZiper.ExtractFile("main.rtf", main, out description));
             Assert.Equal("popis", description);
             Assert.Equal("{\\rtf1 Dobry}", Encoding.ASCII.GetString(main.ToArray()));
+
+            GZiper.OpenArchive(second);
+            MemoryStream source = new MemoryStream();
+            Assert.True(GZiper.ExtractFile("Sources/1", source, out description));
+            Assert.Equal("zvuk B", Encoding.ASCII.GetString(source.ToArray()));
             GZiper.CloseArchive();
-            File.Delete(file);
+            File.Delete(first);
+            File.Delete(second);
         }
     }
 }

@@ -21,6 +21,7 @@ namespace LVCSRDiktat.OldLoad.V199 {
         public static void OpenArchive(string aFile) {
             lActiveFile = 0;
             if (gzStream != null) CloseArchive();
+            if (!aFile.Equals(lFileName)) obsah = null;
 
             lFilesCount = 0;
             gzFile = new System.IO.FileStream(aFile, System.IO.FileMode.Open);
@@ -155,7 +156,8 @@ namespace LVCSRDiktat.OldLoad.V199 {
         }
         public static bool ExtractFile(string aName, System.IO.Stream aStream, out string aDescription) {
             aDescription = null;
-            // The name table is built once by reading through all entries. Lookups ignore case.
+            // The name table is built once for each archive by reading through all its entries.
+            // Lookups ignore case.
             if (obsah == null) {
                 obsah = new Dictionary<string, int>();
                 // jsme na zacatku
