@@ -44,7 +44,8 @@ namespace Companions.Tests
             {
                 Settings.Now.pchProductNumber = null;
                 string empty = null, online = null, offline = null, confirmation = null;
-                // Each refusal is read on the next turn of the dialog's message loop: the dialog is still open.
+                // Each refusal is read on the next turn of the dialog's message loop, so the dialog
+                // is still open then.
                 Ui.WhenShown<foActivation>(f =>
                 {
                     empty = f.rbError.Text;
