@@ -1600,6 +1600,12 @@ namespace Companions
             string source = currentList.fileList[aIndex].localSource;
             if (source == null) source = currentList.fileList[aIndex].source;
 
+            //predchozi load nejprve dobehne: .NET by druhy load ignoroval, Mono ho spusti na tomtez WebClientu a spadne
+            while (imPhotoLoadingCnt > 1 && !Universal.Log.ApplicationClosing)
+            {
+                Thread.Sleep(100);
+                Application.DoEvents();
+            }
             this.imPhoto.LoadAsync(source);
         }
 

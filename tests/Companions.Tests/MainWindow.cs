@@ -97,11 +97,13 @@ namespace Companions.Tests
         }
 
         /// <summary>
-        /// Waits until the photo being loaded is shown: Mono's picture box loads one photo at a time.
+        /// Waits until the photo being loaded is shown. The loading bar alone is not enough: a photo
+        /// that completes just after the next one was asked for hides the bar of the next, whose
+        /// picture box stays empty until it is loaded.
         /// </summary>
         public void WaitForPhoto()
         {
-            WaitFor(() => !Get<ProgressBar>("pPhotoLoading").Visible);
+            WaitFor(() => !Get<ProgressBar>("pPhotoLoading").Visible && Get<PictureBox>("imPhoto").Image != null);
         }
 
         /// <summary>

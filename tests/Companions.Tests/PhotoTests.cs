@@ -11,7 +11,7 @@ namespace Companions.Tests
     [Collection("engine")]
     public class PhotoTests
     {
-        private static void ChooseSource(MainWindow w, TSave_UserSettings.Source aSource, string aUrl)
+        private static void AnswerOptions(TSave_UserSettings.Source aSource, string aUrl)
         {
             Ui.WhenShown<foSettings>(f =>
             {
@@ -19,6 +19,11 @@ namespace Companions.Tests
                 Ui.Find<TextBox>(f, "tSourceUrl").Text = aUrl;
                 f.AcceptButton.PerformClick();
             });
+        }
+
+        private static void ChooseSource(MainWindow w, TSave_UserSettings.Source aSource, string aUrl)
+        {
+            AnswerOptions(aSource, aUrl);
             w.Call("tsmOptions_Click", null, EventArgs.Empty);
         }
 
@@ -88,15 +93,24 @@ namespace Companions.Tests
             {
                 w.WaitForPhoto();
                 string missing = Path.Combine(w.Photos, "chybí"), message = null;
-                bool optionsAgain = false;
-                Action expectMessage = () => Ui.WhenMessage(m => { message = m; Ui.WhenShown<foSettings>(f => { optionsAgain = true; f.Close(); }); });
-                expectMessage();
+                // The options that the loading opens again choose a folder with a large photo; their OK
+                // starts loading it, and the loading that opened them then loads it once more.
+                string large = Path.Combine(Path.GetTempPath(), "companions-large");
+                if (Directory.Exists(large)) Directory.Delete(large, true);
+                Directory.CreateDirectory(large);
+                using (Bitmap b = new Bitmap(4000, 3000)) b.Save(Path.Combine(large, "velká.bmp"), System.Drawing.Imaging.ImageFormat.Bmp);
+                Ui.WhenMessage(m => { message = m; AnswerOptions(TSave_UserSettings.Source.DIR, large); });
                 ChooseSource(w, TSave_UserSettings.Source.DIR, missing);
                 Assert.Equal("Složka s fotkami '" + missing + "' neexistuje.", message);
-                Assert.True(optionsAgain);
+                w.WaitForPhoto();
+                Assert.Equal("velká.bmp", w.Get<Label>("lFotoName").Text);
+                Assert.Equal(new Size(4000, 3000), w.Get<PictureBox>("imPhoto").Image.Size);
+                w.Call("buNextFoto_Click", null, EventArgs.Empty);
+                w.WaitForPhoto();
+                Directory.Delete(large, true);
 
-                optionsAgain = false;
-                expectMessage();
+                bool optionsAgain = false;
+                Ui.WhenMessage(m => { message = m; Ui.WhenShown<foSettings>(f => { optionsAgain = true; f.Close(); }); });
                 ChooseSource(w, TSave_UserSettings.Source.HTML, "http://localhost:" + www.Server.Port + "/chybi.html");
                 Assert.Equal("Tato stránka neexistuje nebo ji nelze načíst.", message);
                 Assert.True(optionsAgain);
