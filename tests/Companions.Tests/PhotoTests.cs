@@ -94,7 +94,8 @@ namespace Companions.Tests
                 w.WaitForPhoto();
                 string missing = Path.Combine(w.Photos, "chybí"), message = null;
                 // The options that the loading opens again choose a folder with a large photo; their OK
-                // starts loading it, and the loading that opened them then loads it once more.
+                // starts loading it, and the loading that opened them then loads it once more, mostly
+                // while the first load still runs (a small photo would be loaded before that).
                 string large = Path.Combine(Path.GetTempPath(), "companions-large");
                 if (Directory.Exists(large)) Directory.Delete(large, true);
                 Directory.CreateDirectory(large);
