@@ -1289,6 +1289,7 @@ namespace Companions
             {
                 currentList.fileIndex = 0;
                 currentList.fileList.Clear();
+                currentList.sourceUrl = null;
                 switch (Settings.Now.CurrentSettings.currentSource)
                 {
                     case LVCSRDiktat.TSave_UserSettings.Source.DIR:

@@ -108,6 +108,11 @@ namespace Companions.Tests
                 Assert.Equal(new Size(4000, 3000), w.Get<PictureBox>("imPhoto").Image.Size);
                 w.Call("buNextFoto_Click", null, EventArgs.Empty);
                 w.WaitForPhoto();
+                // The folder shown before the missing one, chosen again, shows its photo, not an emptied list.
+                Ui.WhenMessage(m => AnswerOptions(TSave_UserSettings.Source.DIR, large));
+                ChooseSource(w, TSave_UserSettings.Source.DIR, missing);
+                Assert.Equal("[1/1]", w.Get<Label>("lFotoIndex").Text);
+                w.WaitForPhoto();
                 Directory.Delete(large, true);
 
                 bool optionsAgain = false;
