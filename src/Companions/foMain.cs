@@ -274,6 +274,8 @@ namespace Companions
 
                     if (devs.Changed) Settings.SavePermaSettings();
                 }));
+                if (isInError)
+                    return;
                 //--------------
 
                 while (!userSelected)
@@ -337,7 +339,10 @@ namespace Companions
                 canLoadSamula = true;
                 if (firstTime && !string.IsNullOrEmpty(Settings.Now.InamodeSettings.samuelaHtmlPage))
                 {
-                    wbSamuela.Url = new Uri(Settings.Now.InamodeSettings.samuelaHtmlPage);
+                    this.Invoke(new MethodInvoker(delegate ()
+                    {
+                        wbSamuela.Url = new Uri(Settings.Now.InamodeSettings.samuelaHtmlPage);
+                    }));
                 }
 
                 this.Invoke(new MethodInvoker(delegate ()
@@ -714,7 +719,7 @@ namespace Companions
 
         private void WorkingEnable(string aReason, bool aInToStack)
         {
-            if (aInToStack) workingList.Push(aReason);
+            if (aInToStack) lock (workingList) workingList.Push(aReason);
 
             if (!IsHandleCreated) return;
 
@@ -732,28 +737,33 @@ namespace Companions
         }
         public void WorkingDisable(string aReason)
         {
-            if (aReason == null) workingList.Clear();
-            else if (workingList.Count > 0)
+            string top;
+            lock (workingList)
             {
-                string poped = workingList.Pop();
-                if (!poped.Equals(aReason))
+                if (aReason == null) workingList.Clear();
+                else if (workingList.Count > 0)
                 {
-                    List<string> tempStack = new List<string>();
-                    tempStack.Add(poped);
-                    while (workingList.Count > 0 && !aReason.Equals(workingList.Peek()))
+                    string poped = workingList.Pop();
+                    if (!poped.Equals(aReason))
                     {
-                        poped = workingList.Pop();
+                        List<string> tempStack = new List<string>();
                         tempStack.Add(poped);
-                    }
-                    if (workingList.Count > 0) workingList.Pop();
-                    //vratime zpet
-                    for (int i = tempStack.Count - 1; i >= 0; i--)
-                    {
-                        workingList.Push(tempStack[i]);
+                        while (workingList.Count > 0 && !aReason.Equals(workingList.Peek()))
+                        {
+                            poped = workingList.Pop();
+                            tempStack.Add(poped);
+                        }
+                        if (workingList.Count > 0) workingList.Pop();
+                        //vratime zpet
+                        for (int i = tempStack.Count - 1; i >= 0; i--)
+                        {
+                            workingList.Push(tempStack[i]);
+                        }
                     }
                 }
+                top = workingList.Count > 0 ? workingList.Peek() : null;
             }
-            if (workingList.Count > 0) WorkingEnable(workingList.Peek(), false);
+            if (top != null) WorkingEnable(top, false);
             else
             {
                 //odblokujeme form
@@ -1628,8 +1638,11 @@ namespace Companions
             this.pPhotoLoading.Visible = false;
             lFotoName.Width = lFotoIndex.Left - lFotoName.Left - 8;
 
+            //nenactena nebo zrusena fotka (chybovy obrazek) se neotaci ani neuklada do cache
+            bool loaded = e.Error == null && !e.Cancelled && imPhoto.Image != null;
+
             //problem s exifem
-            foreach (System.Drawing.Imaging.PropertyItem pi in imPhoto.Image.PropertyItems)
+            if (loaded) foreach (System.Drawing.Imaging.PropertyItem pi in imPhoto.Image.PropertyItems)
             {
                 if (pi.Id == 0x0112)
                 {
@@ -1649,7 +1662,7 @@ namespace Companions
             }
 
             Application.DoEvents();
-            if (!currentList.fileList[currentList.fileIndex].LocalFile)
+            if (loaded && !currentList.fileList[currentList.fileIndex].LocalFile)
             {
                 currentList.fileList[currentList.fileIndex].localSource = Utils.GetSafeFileName(Path.Combine(Settings.DirCache, Settings.Now.CurrentSettings.currentSource.ToString()), Utils.GetValidFileName(Path.GetFileName(currentList.fileList[currentList.fileIndex].name)), true, true);
                 currentList.fileList[currentList.fileIndex].Cached = true;

@@ -1,8 +1,10 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using cz.jaldefen.drariza.LVCSR.API;
 using LVCSRDiktat;
 using Xunit;
 
@@ -140,6 +142,26 @@ namespace Companions.Tests
             using (foSelectMic dialog = new foSelectMic()) Assert.Equal(DialogResult.OK, dialog.ShowDialog(null, ref input, ref output));
             Assert.Equal("USB mikrofon", input);
             Assert.Null(output);
+        }
+
+        [Fact]
+        public void CancellingTheDevicesAtTheStartClosesTheWindowBeforeTheEngineStarts()
+        {
+            Settings.Now.deviceInput = "Sluchátka";
+            Ui.WhenShown<Form>(f =>
+            {
+                Ui.WhenShown<foSelectMic>(g => Ui.Find<Button>(g, "buStorno").PerformClick());
+                f.CancelButton.PerformClick();
+            }, f => f.GetType() == typeof(Form));
+            LvcsrAPI.currentSetInfo = null;
+            using (MainWindow w = new MainWindow(false))
+            {
+                BackgroundWorker init = w.Get<BackgroundWorker>("bwInitialize");
+                MainWindow.WaitFor(() => w.Form.IsDisposed && !init.IsBusy);
+                Settings.Now.deviceInput = null;
+                // The set is read just before the engine is initialized.
+                Assert.Null(LvcsrAPI.currentSetInfo);
+            }
         }
     }
 }

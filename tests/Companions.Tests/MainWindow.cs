@@ -29,7 +29,7 @@ namespace Companions.Tests
             Application.ThreadException += (o, e) => Console.WriteLine(e.Exception);
         }
 
-        public MainWindow()
+        public MainWindow(bool aWaitForStart = true)
         {
             Hosts.HaptekStandIn.Install("4.10", Path.GetTempPath());
             Environment.SetEnvironmentVariable("LVCSR_SPEECH_FILE", SpeechFile);
@@ -55,6 +55,7 @@ namespace Companions.Tests
             Form.Show();
             // Without an Inamode server the program answers the user itself (the menu item "wait for Inamode" off).
             Get<ToolStripMenuItem>("tsmWaitForInamode").Checked = false;
+            if (!aWaitForStart) return;
             try
             {
                 WaitFor(() => Get<Button>("buStart").Text.EndsWith("Stop") && Get<Label>("lFotoIndex").Text == "[1/2]" && !Get<Panel>("panelWorking").Visible && LvcsrAPI.LVCSRStarted);

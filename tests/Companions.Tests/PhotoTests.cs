@@ -135,12 +135,20 @@ namespace Companions.Tests
                 File.WriteAllText(Path.Combine(www.Folder, "album.html"), "<div class=\"Section\">" + photo("a", "Hrad") + photo("b", "Hrad") + "<div class=\"Pages\"><a href=\"/photos/tester/page2\">2</a></div></div>");
                 Directory.CreateDirectory(Path.Combine(www.Folder, "photos", "tester"));
                 File.WriteAllText(Path.Combine(www.Folder, "photos", "tester", "page2"), "<div class=\"Section\">" + photo("c", "Les &amp; louka") + "</div>");
-                foreach (string f in new[] { "a", "b", "c" }) Image(Path.Combine(www.Folder, f + ".jpg"), 200, 150);
+                // c.jpg is missing from the server: its load fails.
+                foreach (string f in new[] { "a", "b" }) Image(Path.Combine(www.Folder, f + ".jpg"), 200, 150);
 
                 ChooseSource(w, TSave_UserSettings.Source.FLICKR, host + "album.html");
                 Assert.Equal(new[] { "Hrad", "Hrad 2", "Les & louka" }, w.Form.currentList.fileList.Select(p => p.name).ToArray());
                 Assert.Equal(host + "c.jpg", w.Form.currentList.fileList[2].source);
                 Assert.Contains(www.Server.Requests, r => r == "GET http://www.flickr.com/photos/tester/page2");
+
+                // A photo that fails to load is not cached: the error image is not kept as the photo.
+                w.WaitForPhoto();
+                w.Call("buPrevFoto_Click", null, EventArgs.Empty);
+                MainWindow.WaitFor(() => www.Server.Requests.Contains("GET " + host + "c.jpg") && !w.Get<ProgressBar>("pPhotoLoading").Visible);
+                Assert.False(w.Form.currentList.fileList[2].Cached);
+                Assert.Null(w.Form.currentList.fileList[2].localSource);
             }
         }
 
