@@ -700,7 +700,8 @@ namespace LVCSRDiktat {
                                 this.TextUpdateBegin();
                                 this.SelectionStart--;
                                 this.SelectionLength++;
-                            }
+                            } else if (e.KeyCode == Keys.Back)
+                                this.TextUpdateBegin(); // Delete has begun its update above
                             this.ReplaceSelection("", false);
                             this.TextUpdateEnd();
                             e.Handled = true;
@@ -901,16 +902,22 @@ namespace LVCSRDiktat {
             ClearAll();
             if (aFileTypeExt.Equals(".RTF", StringComparison.CurrentCultureIgnoreCase)) {
                 FileStream fs = new FileStream(aFileName, FileMode.Open);
-                this.LoadFile(fs, RichTextBoxStreamType.RichText);
+                try {
+                    this.LoadFile(fs, RichTextBoxStreamType.RichText);
+                } finally {
+                    fs.Close();
+                }
                 if (AfterReplace != null) AfterReplace(0, "", this.TextLength);
-                fs.Close();
                 if (this.DocumentSaveStateChanged != null) this.DocumentSaveStateChanged(true, false);
                 return true;
             } else if (aFileTypeExt.Equals(".TXT", StringComparison.CurrentCultureIgnoreCase)) {
                 FileStream fs = new FileStream(aFileName, FileMode.Open);
-                this.LoadFile(fs, RichTextBoxStreamType.PlainText);
+                try {
+                    this.LoadFile(fs, RichTextBoxStreamType.PlainText);
+                } finally {
+                    fs.Close();
+                }
                 if (AfterReplace != null) AfterReplace(0, "", this.TextLength);
-                fs.Close();
                 if (this.DocumentSaveStateChanged != null) this.DocumentSaveStateChanged(true, false);
                 return true;
             }
@@ -937,6 +944,7 @@ namespace LVCSRDiktat {
                     Zipper.OpenArchive(aFileName);
                 }
             } catch (Exception e) {
+                Zipper.CloseArchive();
                 MessageBox.Show(Utils.GetExceptionForShowing(e), "Otevřít soubor", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Log.Error("Otevřít soubor", e);
                 return false;
@@ -988,22 +996,23 @@ namespace LVCSRDiktat {
                 savingWavs = MessageBox.Show("Tento soubor je uložen ve starém formátu, bude otevřen pouze jako formátovaný text.\r\nChcete uložit WAV soubory, které obsahuje?", "Otevřít soubor", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
                 FolderBrowserDialog fbf = new FolderBrowserDialog();
                 fbf.Description = "Vyberte adresář, do kterého se uloží wavy";
+                bool moveTempWavs = false;
+                if (savingWavs == DialogResult.Yes && fbf.ShowDialog() == DialogResult.OK) moveTempWavs = true;
                 Dictionary<string, string> newPaths = new Dictionary<string, string>();
                 int ii = 0;
                 foreach (Word w in this.finalWords) {
-                    if (!newPaths.ContainsKey(w.sSource)) {
+                    if (w.sSource != null && !newPaths.ContainsKey(w.sSource)) {
                         newPaths.Add(w.sSource, fbf.SelectedPath + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(aFileName) + "_" + (ii++) + ".wav");
                     }
                 }
-                bool moveTempWavs = false;
-                if (savingWavs == DialogResult.Yes && fbf.ShowDialog() == DialogResult.OK) moveTempWavs = true;
+                // wavs maps each archived source to its extracted temporary file.
                 foreach (KeyValuePair<string, string> kvp in wavs) {
                     try {
                         if (moveTempWavs)
-                            File.Move(kvp.Key, kvp.Value);
-                        else File.Delete(kvp.Key);
+                            File.Move(kvp.Value, newPaths[kvp.Value]);
+                        else File.Delete(kvp.Value);
                     } catch {
-                        MessageBox.Show("Soubor " + kvp.Key + " se nepodařilo přesunout.");
+                        MessageBox.Show("Soubor " + kvp.Value + " se nepodařilo přesunout.");
                     }
                 }
                 this.finalWords.Clear();
@@ -1033,6 +1042,7 @@ namespace LVCSRDiktat {
                 Zipper.CloseArchive();
                 return loaded;
             } catch {
+                Zipper.CloseArchive();
                 return null;
             }
         }
@@ -1055,6 +1065,7 @@ namespace LVCSRDiktat {
                 }
                 saved.VocabularyID.Equals(_currSetID_Mine);
             } catch (Exception e) {
+                Zipper.CloseArchive();
                 MessageBox.Show(Utils.GetExceptionForShowing(e), "Vložit soubor", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Log.Error("Vložit soubor", e);
                 return false;
@@ -1079,7 +1090,7 @@ namespace LVCSRDiktat {
             }
             if (BeforeReplace != null) BeforeReplace(this.SelectionStart);
             this.SelectedRtf = strAdded;
-            if (AfterReplace != null) AfterReplace(this.SelectionStart, "", this.SelectedText.Length);
+            if (AfterReplace != null) AfterReplace(currPos, "", this.SelectionStart - currPos);
             if (this.DocumentSaveStateChanged != null) this.DocumentSaveStateChanged(false, false);
             Dictionary<string, string> wavs = new Dictionary<string, string>();
             string newName;
@@ -2999,11 +3010,11 @@ namespace LVCSRDiktat {
             DataObject data = new DataObject();
             if (!txt.Equals("")) {
                 if (aEntireText) {
-                    if (ClearRTF != null) ClearRTF(this.SelectionStart, this.SelectionLength);
+                    if (ClearRTF != null) ClearRTF(0, this.TextLength);
                     data.SetText(Rtf, TextDataFormat.Rtf);
                     data.SetText(this.Text.Replace("\n", "\r\n"));
                 } else {
-                    if (ClearRTF != null) ClearRTF(0, this.TextLength);
+                    if (ClearRTF != null) ClearRTF(this.SelectionStart, this.SelectionLength);
                     data.SetText(SelectedRtf, TextDataFormat.Rtf);
                     data.SetText(this.SelectedText.Replace("\n", "\r\n"));
                 }

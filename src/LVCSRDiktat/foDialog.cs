@@ -101,6 +101,7 @@ namespace LVCSRDiktat
       }
       finally
       {
+        dialog.Dispose();
         dialog = null;
       }
     }

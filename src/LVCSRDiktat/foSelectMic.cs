@@ -149,10 +149,13 @@ namespace LVCSRDiktat
             {
                 MixerDetail device = mixer.Devices[i];
                 // DeviceId is set before UserLines is read, so the lines are taken for this
-                // device.
-                mixer.DeviceId = device.DeviceId;
-
-                MixerLines lines = mixer.UserLines;
+                // device; the UI thread and a waiting worker share the mixer.
+                MixerLines lines;
+                lock (mixer)
+                {
+                    mixer.DeviceId = device.DeviceId;
+                    lines = mixer.UserLines;
+                }
                 bool valid = false;
                 for (int j = 0; j < lines.Count; j++)
                 {
@@ -256,6 +259,7 @@ namespace LVCSRDiktat
                 foSelectMic selMic = new foSelectMic();
                 // Each check uses a new form instance and with it a new worker.
                 inDev = selMic.checkDevice(owner, waitParem, ref aDeviceIn, ref aDeviceOut);
+                selMic.Dispose();
                 selMic = null;
 
                 if (inDev == DialogResult.Cancel)
@@ -269,6 +273,7 @@ namespace LVCSRDiktat
                 waitParem.type = DeviceType.OUT;
                 selMic = new foSelectMic();
                 outDev = selMic.checkDevice(owner, waitParem, ref aDeviceIn, ref aDeviceOut);
+                selMic.Dispose();
                 selMic = null;
 
                 if (outDev == DialogResult.Cancel)
@@ -350,6 +355,7 @@ namespace LVCSRDiktat
             // before it polls.
             bwWaitForDevice.RunWorkerAsync(waitFor);
             DialogResult ds = wait.ShowDialog(owner);
+            wait.Dispose();
             // Any result other than OK means the user closed the wait form, so polling stops and
             // the full selection dialog is shown.
             if (ds != DialogResult.OK)
@@ -377,9 +383,9 @@ namespace LVCSRDiktat
         private void bwWaitForDevice_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             WaitParems waitFor = (WaitParems)e.Argument;
-            // Polls every 10 ms until the wait form's handle exists, so closing it cannot come
-            // before it is shown.
-            while (!waitFor.waitForm.IsHandleCreated)
+            // Polls every 10 ms until the wait form's handle exists (or the wait is cancelled), so
+            // closing it cannot come before it is shown.
+            while (!waitFor.waitForm.IsHandleCreated && !this.bwWaitForDevice.CancellationPending)
             {
                 System.Threading.Thread.Sleep(10);
             }
@@ -412,8 +418,11 @@ namespace LVCSRDiktat
                 }
                 if (found)
                 {
-                    // Setting DialogResult closes the modal wait form with OK.
-                    waitFor.waitForm.DialogResult = DialogResult.OK;
+                    // Setting DialogResult on the UI thread closes the modal wait form with OK.
+                    waitFor.waitForm.Invoke(new MethodInvoker(delegate ()
+                    {
+                        waitFor.waitForm.DialogResult = DialogResult.OK;
+                    }));
                     return;
                 }
 

@@ -49,7 +49,7 @@ namespace LVCSRDiktat
             this.URL = aURL;
             this.version = aVersion;
             base.ShowDialog(owner);
-            if (System.IO.File.Exists(Path.Combine(Settings.DirUpdate, Path.GetFileName(fileName))))
+            if (updatePlaced && System.IO.File.Exists(Path.Combine(Settings.DirUpdate, Path.GetFileName(fileName))))
                 return DialogResult.OK;
             else
                 return DialogResult.Cancel;
@@ -90,11 +90,13 @@ namespace LVCSRDiktat
                             {
                                 if (File.Exists(toFileName))
                                     File.Delete(toFileName);
+                                File.Move(fileName, toFileName);
+                                updatePlaced = true;
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                MessageBox.Show(Universal.Utils.GetExceptionForShowing(ex), "Stáhnout aktualizaci", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
-                            File.Move(fileName, toFileName);
                         }
                         Close();
                     }));
@@ -151,6 +153,7 @@ namespace LVCSRDiktat
         private Label lWaiting;
         private Label lPercent;
         private string fileName;
+        private bool updatePlaced;
         private string URL;
         private string version;
 

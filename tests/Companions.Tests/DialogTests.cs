@@ -118,13 +118,16 @@ namespace Companions.Tests
         {
             string input = "Sluchátka", output = null;
             string waitText = null;
+            bool closedOnItsThread = false;
             Ui.WhenShown<Form>(f =>
             {
                 waitText = f.Controls.OfType<Label>().First().Text;
+                f.FormClosing += delegate { closedOnItsThread = !f.InvokeRequired; };
                 File.AppendAllText(devices, "in\tSluchátka\n");
             });
             foSelectMic.ReturnedDevices res = foSelectMic.CheckDevices(null, ref input, ref output);
             Assert.Equal("Připojte vstupní zvukové zařízení Sluchátka ...", waitText);
+            Assert.True(closedOnItsThread);
             Assert.Equal(3u, res.InDevice);
         }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using cz.jaldefen.drariza.LVCSR.API;
 using cz.jaldefen.drariza.LVCSR.OtherTypes;
 using LVCSR4.V1_04;
@@ -56,6 +57,22 @@ namespace Companions.Tests
                 Assert.Equal(new[] { "to", "je", "moje", "fotka", "dobrý", "den" }, d.Box.finalWords.ConvertAll(w => w.chWord).ToArray());
                 Word den = d.Box.finalWords[5];
                 Assert.Equal("den", d.Box.Text.Substring(den.lStartPosition, den.lLength));
+
+                // A document saved before version 1.0.1.0 opens as formatted text only; its
+                // extracted recordings are deleted when the user does not keep them.
+                string old = Path.Combine(dir, "stary.LVCSR"), wavs = Path.Combine(dir, "wavy");
+                Directory.CreateDirectory(wavs);
+                string oldSetId;
+                TSave_Words oldSave = new TSave_Words { VocabularyName = LvcsrAPI.GetSetInfo(out oldSetId).Name, ProgramVersion = "1.0.0.0" };
+                oldSave.VocabularyID = oldSetId;
+                Assert.True(d.Box.saveFile(old, ".LVCSR", oldSave));
+                string question = null;
+                Ui.WhenMessage(m => question = m, System.Windows.Forms.DialogResult.No);
+                TSave_Words oldLoaded;
+                Assert.True(d.Box.openFile(old, wavs, ".LVCSR", out oldLoaded, true, true));
+                Assert.StartsWith("Tento soubor je uložen ve starém formátu", question);
+                Assert.Empty(d.Box.finalWords);
+                Assert.Empty(Directory.GetFiles(wavs));
                 Directory.Delete(dir, true);
             }
         }
@@ -140,9 +157,22 @@ namespace Companions.Tests
             MemoryStream source = new MemoryStream();
             Assert.True(GZiper.ExtractFile("Sources/1", source, out description));
             Assert.Equal("zvuk B", Encoding.ASCII.GetString(source.ToArray()));
+
+            // A damaged archive that ends after its count (with no zero after it) fails instead of
+            // reading on past its end.
+            string damaged = Path.GetTempFileName();
+            using (GZipStream gz = new GZipStream(File.Create(damaged), CompressionMode.Compress))
+                gz.Write(Encoding.ASCII.GetBytes("LVCSR FILE3"), 0, 11);
+            Task<bool> extract = Task.Run(() =>
+            {
+                GZiper.OpenArchive(damaged);
+                return GZiper.ExtractFile("Sources/0", new MemoryStream(), out description);
+            });
+            Assert.Throws<AggregateException>(() => extract.Wait(10000));
             GZiper.CloseArchive();
             File.Delete(first);
             File.Delete(second);
+            File.Delete(damaged);
         }
     }
 }

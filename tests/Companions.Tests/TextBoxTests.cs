@@ -72,6 +72,21 @@ namespace Companions.Tests
         }
 
         [Fact]
+        public void BackspaceDeletesTheSelectionAndEndsItsTextUpdate()
+        {
+            using (Dictation d = new Dictation())
+            {
+                d.Dictate("dobrý den");
+                d.Box.Select(0, 6);
+                KeyEventArgs back = new KeyEventArgs(Keys.Back);
+                typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(d.Box, new object[] { back });
+                Assert.True(back.Handled);
+                Assert.StartsWith("den", d.Box.Text);
+                Assert.False(d.Box.TextUpdateInProgress());
+            }
+        }
+
+        [Fact]
         public void PlaybackHighlightsEachWordInTurnAndRunsToItsEnd()
         {
             using (Dictation d = new Dictation())

@@ -24,7 +24,7 @@ namespace LVCSRDiktat.OldLoad.V199 {
             if (!aFile.Equals(lFileName)) obsah = null;
 
             lFilesCount = 0;
-            gzFile = new System.IO.FileStream(aFile, System.IO.FileMode.Open);
+            gzFile = new System.IO.FileStream(aFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             gzStream = new System.IO.Compression.GZipStream(gzFile, System.IO.Compression.CompressionMode.Decompress);
             aReader = new System.IO.BinaryReader(gzStream);
 
@@ -33,11 +33,11 @@ namespace LVCSRDiktat.OldLoad.V199 {
                 aReader.Read(buf, 0, 10);
                 String s = new String(buf);
                 // The first 10 chars must match this marker. The entry count follows as decimal
-                // text ending in a zero char.
+                // text ending in a zero char (or the end of the stream).
                 if (!s.Equals("LVCSR FILE")) throw new Exception("Toto není datový LVCSR soubor.");
                 List<char> ch = new List<char>();
                 int i = aReader.Read();
-                while (i != 0) {
+                while (i > 0) {
                     ch.Add((char)i);
                     i = aReader.Read();
                 }
@@ -88,12 +88,12 @@ namespace LVCSRDiktat.OldLoad.V199 {
         }
         /// <summary>
         /// Each entry starts with its size as decimal text and then its description, both ending in
-        /// a zero char. A non-numeric size makes int.Parse throw.
+        /// a zero char or the end of the stream. A non-numeric or missing size makes int.Parse throw.
         /// </summary>
         private static string GetDescriptionCurrFile() {
             List<char> ch = new List<char>();
             int i = aReader.Read();
-            while (i != 0) {
+            while (i > 0) {
                 ch.Add((char)i);
                 i = aReader.Read();
             }
@@ -102,7 +102,7 @@ namespace LVCSRDiktat.OldLoad.V199 {
             if (currFileSize < 0) throw new Exception("Toto není datový LVCSR soubor.");
             ch.Clear();
             i = aReader.Read();
-            while (i != 0) {
+            while (i > 0) {
                 ch.Add((char)i);
                 i = aReader.Read();
             }
@@ -207,8 +207,12 @@ namespace LVCSRDiktat.OldLoad.V199 {
             // description when that is not empty, replacing any existing file of that name.
             System.IO.FileStream fs = System.IO.File.Create(filename);
             String desc;
-            bool l = ExtractFile(aName, fs, out desc);
-            fs.Close();
+            bool l;
+            try {
+                l = ExtractFile(aName, fs, out desc);
+            } finally {
+                fs.Close();
+            }
             if (l)
             {
                 if (desc.Equals(""))
@@ -221,7 +225,10 @@ namespace LVCSRDiktat.OldLoad.V199 {
                 return filename;
             }
             else
+            {
+                System.IO.File.Delete(filename);
                 return null;
+            }
         }
     }
 }
