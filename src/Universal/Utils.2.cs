@@ -81,7 +81,7 @@ namespace Universal
         #region Formatting
         /// <summary>
         /// Inserts the separator every three digits from the right, e.g. 1234567 with ' ' gives "1
-        /// 234 567". A minus sign counts as a digit, so -123456 gives "-,123,456" with ','.
+        /// 234 567". No separator follows a minus sign, so -123456 gives "-123,456" with ','.
         /// </summary>
         public static string FormatNumber(long aValue, char aSeparator)
         {
@@ -92,7 +92,7 @@ namespace Universal
             {
                 cnt++;
                 res = tmp[i] + res;
-                if ((cnt == 3) && (i != 0))
+                if ((cnt == 3) && (i != 0) && (tmp[i - 1] != '-'))
                 {
                     res = aSeparator + res;
                     cnt = 0;
@@ -173,6 +173,10 @@ namespace Universal
             }
             else if (CLength == 6)
             {
+                // With a zero in the ten-thousands place the hundreds of thousands, the thousands
+                // digit and "tisíc" or "tisíce" are read apart, e.g. 101500 gives "sto jedna tisíc pět set".
+                if (cislo[1] == '0')
+                    return ConvertNumberToWord(cislo.Substring(0, 1) + "00", false) + ConvertNumberToWord(cislo.Substring(2, 1), false) + ((cislo[2] >= '2') && (cislo[2] <= '4') ? "tisíce " : "tisíc ") + ConvertNumberToWord(cislo.Substring(3), false);
                 if (cislo[0] == '1')
                 {
                     // For six digits starting with 1 followed by anything other than "00" the

@@ -42,22 +42,29 @@ namespace Universal
         }
 
         /// <summary>
-        /// On failure only the .new file is discarded; the lock is released in both cases.
+        /// On failure only the .new file is discarded; the lock is released in both cases, also when
+        /// the replacing throws.
         /// </summary>
         public static void threadSafeFileSaveEnd(string aFile, bool aKeepBackup, FileStream aFileLock, bool aSuccess)
         {
-            if (!aSuccess) 
+            try
             {
-                if (File.Exists(aFile + ".new")) File.Delete(aFile + ".new");
+                if (!aSuccess) 
+                {
+                    if (File.Exists(aFile + ".new")) File.Delete(aFile + ".new");
+                }
+                else
+                {
+                    if (File.Exists(aFile + ".new") && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
+                    if (File.Exists(aFile)) File.Move(aFile, aFile + ".bak");
+                    File.Move(aFile + ".new", aFile);
+                    if (!aKeepBackup && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
+                }
             }
-            else
+            finally
             {
-                if (File.Exists(aFile + ".new") && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
-                if (File.Exists(aFile)) File.Move(aFile, aFile + ".bak");
-                File.Move(aFile + ".new", aFile);
-                if (!aKeepBackup && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
+                threadSafeFileWorkEnd(aFileLock);
             }
-            threadSafeFileWorkEnd(aFileLock);
 
         }
     }

@@ -122,12 +122,14 @@ namespace Universal
         public static bool RunProgramShown(string aFile, string aParams, string aWorkingDir, bool aWaitForEnd)
         {
             Process vRes = RunProgram(aFile, aParams, aWorkingDir, aWaitForEnd, true, true, ProcessPriorityClass.Normal, true);
+            if (vRes != null) vRes.Dispose();
             return vRes != null ? true : false;
         }
 
         public static bool RunProgramHidden(string aFile, string aParams, string aWorkingDir, bool aWaitForEnd)
         {
             Process vRes = RunProgram(aFile, aParams, aWorkingDir, aWaitForEnd, true, false, ProcessPriorityClass.Normal, true);
+            if (vRes != null) vRes.Dispose();
             return vRes != null ? true : false;
         }
 
@@ -156,7 +158,9 @@ namespace Universal
                     vProc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 }
                 vProc.Start();
-                vProc.PriorityClass = aPriority;
+                // A program that has already ended, or a document handed to a running one, takes no priority.
+                try { vProc.PriorityClass = aPriority; }
+                catch { };
                 if (aWaitForEnd)
                 {
                     // Waiting for input idle throws for processes without a message loop, so the
@@ -280,9 +284,8 @@ namespace Universal
             pageUrl = pageUrl.Substring(0, pageUrl.LastIndexOf('\\') + 1);
             while (relativeLink.StartsWith(".."))
             {
-                // Assumes each ".." is followed by one separator character, so three characters
-                // are removed per level.
-                relativeLink = relativeLink.Substring(3);
+                // Each ".." and the one separator character after it, if any, are removed per level.
+                relativeLink = relativeLink.Substring(Math.Min(3, relativeLink.Length));
                 pageUrl = pageUrl.Substring(0, pageUrl.TrimEnd('\\').LastIndexOf('\\') + 1);
             }
             if (!string.IsNullOrEmpty(relativeLink) && relativeLink[0].Equals('/'))

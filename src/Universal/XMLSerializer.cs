@@ -192,7 +192,7 @@ namespace Universal
 
                         if (OVal != null)
                         {
-                            aWriter.WriteAttributeString(m.Name, OVal.ToString());
+                            aWriter.WriteAttributeString(m.Name, Convert.ToString(OVal, new NumberFormatInfo()));
                         }
 
 
@@ -211,7 +211,7 @@ namespace Universal
 
                         if (OVal != null)
                         {
-                            aWriter.WriteAttributeString(m.Name, OVal.ToString());
+                            aWriter.WriteAttributeString(m.Name, Convert.ToString(OVal, new NumberFormatInfo()));
                         }
 
 
@@ -235,11 +235,11 @@ namespace Universal
                 {
                     if (o is XmlIgnoreAttribute)
                         Ignor = true;
-                    if (o is XmlElementAttribute)
+                    if (o is XmlElementAttribute && !string.IsNullOrEmpty((o as XmlElementAttribute).ElementName))
                     {
                         FieldLabel = (o as XmlElementAttribute).ElementName;
                     }
-                    if (o is XmlArrayAttribute)
+                    if (o is XmlArrayAttribute && !string.IsNullOrEmpty((o as XmlArrayAttribute).ElementName))
                     {
                         FieldLabel = (o as XmlArrayAttribute).ElementName;
                     }
@@ -287,11 +287,11 @@ namespace Universal
                 {
                     if (o is XmlIgnoreAttribute)
                         Ignor = true;
-                    if (o is XmlElementAttribute)
+                    if (o is XmlElementAttribute && !string.IsNullOrEmpty((o as XmlElementAttribute).ElementName))
                     {
                         FieldLabel = (o as XmlElementAttribute).ElementName;
                     }
-                    if (o is XmlArrayAttribute)
+                    if (o is XmlArrayAttribute && !string.IsNullOrEmpty((o as XmlArrayAttribute).ElementName))
                     {
                         FieldLabel = (o as XmlArrayAttribute).ElementName;
                     }
@@ -410,7 +410,8 @@ namespace Universal
 
         /// <summary>
         /// Builds an instance of aType from a subtree reader positioned before its element. For an
-        /// empty element it returns null, except "" for string and an empty list for lists.
+        /// empty element it returns null for a scalar, "" for string, an empty list for lists and
+        /// for an object the object with its attributes.
         /// </summary>
         static object DeSerializeObject(XmlReader reader, Type aType)
         {
@@ -483,11 +484,11 @@ namespace Universal
                     {
                         if (o is XmlIgnoreAttribute)
                             Ignor = true;
-                        if (o is XmlElementAttribute)
+                        if (o is XmlElementAttribute && !string.IsNullOrEmpty((o as XmlElementAttribute).ElementName))
                         {
                             FieldLabel = (o as XmlElementAttribute).ElementName;
                         }
-                        if (o is XmlArrayAttribute)
+                        if (o is XmlArrayAttribute && !string.IsNullOrEmpty((o as XmlArrayAttribute).ElementName))
                         {
                             FieldLabel = (o as XmlArrayAttribute).ElementName;
                         }
@@ -528,11 +529,11 @@ namespace Universal
                     {
                         if (o is XmlIgnoreAttribute)
                             Ignor = true;
-                        if (o is XmlElementAttribute)
+                        if (o is XmlElementAttribute && !string.IsNullOrEmpty((o as XmlElementAttribute).ElementName))
                         {
                             FieldLabel = (o as XmlElementAttribute).ElementName;
                         }
-                        if (o is XmlArrayAttribute)
+                        if (o is XmlArrayAttribute && !string.IsNullOrEmpty((o as XmlArrayAttribute).ElementName))
                         {
                             FieldLabel = (o as XmlArrayAttribute).ElementName;
                         }
@@ -558,20 +559,6 @@ namespace Universal
             reader.Read();
             reader.MoveToContent();
             string HeadName = reader.Name;
-            if (reader.IsEmptyElement)
-            {
-                if (aType.Equals(typeof(string)))
-                    return "";
-                else if (output is IList)
-                    return output;
-
-
-                return null;
-
-            }
-
-
-
             // Attributes that match a mapped member are converted and assigned; unknown attributes
             // are ignored.
             for (i = 0; i < reader.AttributeCount; i++)
@@ -593,6 +580,21 @@ namespace Universal
                     }
                 }
             }
+            reader.MoveToElement();
+            if (reader.IsEmptyElement)
+            {
+                if (aType.Equals(typeof(string)))
+                    return "";
+                else if (output != null)
+                    return output;
+
+
+                return null;
+
+            }
+
+
+
             // Moves past the start tag to the first child or text node.
             reader.Read();
             reader.MoveToContent();
@@ -638,7 +640,8 @@ namespace Universal
 
                     }
                     else
-                        reader.Skip();
+                        // Like a member's subtree, this leaves the reader on the unknown element's end.
+                        reader.ReadSubtree().Close();
 
 
 

@@ -19,6 +19,17 @@ namespace Companions.Tests
         public int Count;
         public double Ratio;
         public System.Collections.Generic.List<string> Items = new System.Collections.Generic.List<string>();
+        [XmlAttribute]
+        public double Scale;
+        [XmlElement(IsNullable = true)]
+        public string Note;
+        public SavedPart Part;
+    }
+
+    public class SavedPart
+    {
+        [XmlAttribute]
+        public int Id;
     }
 
     public class UniversalTests
@@ -26,11 +37,17 @@ namespace Companions.Tests
         [Fact]
         public void SettingsAreSavedAndLoadedBackHonouringTheXmlAttributes()
         {
-            SavedSample s = new SavedSample { Name = "jan", RuntimeOnly = "x", Count = 3, Ratio = 1.5 };
+            SavedSample s = new SavedSample { Name = "jan", RuntimeOnly = "x", Count = 3, Ratio = 1.5, Scale = 2.5, Note = "pozn", Part = new SavedPart { Id = 7 } };
             s.Items.Add("a");
             s.Items.Add("b");
             string file = Path.GetTempFileName();
-            ObjectXmlSerializer<SavedSample>.Save(s, file);
+            // Under a culture with a decimal comma, numbers are still written with a dot.
+            System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("cs-CZ");
+            try { ObjectXmlSerializer<SavedSample>.Save(s, file); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            // An element of an older version, unknown now, is passed over.
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<LastUser>", "<Old><Value>1</Value></Old><LastUser>"));
             string xml = File.ReadAllText(file);
             Assert.Contains("<Saved", xml);
             Assert.Contains("<LastUser>jan</LastUser>", xml);
@@ -42,11 +59,26 @@ namespace Companions.Tests
             Assert.Equal(3, back.Count);
             Assert.Equal(1.5, back.Ratio);
             Assert.Equal(new[] { "a", "b" }, back.Items);
+            Assert.Equal(2.5, back.Scale);
+            Assert.Equal("pozn", back.Note);
+            Assert.Equal(7, back.Part.Id);
 
             MemoryStream ms = new MemoryStream();
             ObjectXmlSerializer<SavedSample>.Save(s, ms);
             ms.Position = 0;
             Assert.Equal("jan", ObjectXmlSerializer<SavedSample>.Load(ms).Name);
+        }
+
+        [Fact]
+        public void AFailedSafeSaveThrowsAndStillReleasesTheLock()
+        {
+            string file = Path.GetTempFileName();
+            FileStream fileLock = Utils.threadSafeFileWorkBegin(file, 100, 100);
+            Assert.True(File.Exists(file + ".$lock"));
+            // Nothing was written to file.new, so it cannot replace the file.
+            Assert.Throws<FileNotFoundException>(() => Utils.threadSafeFileSaveEnd(file, false, fileLock, true));
+            Assert.False(File.Exists(file + ".$lock"));
+            File.Delete(file);
         }
 
         [Fact]
@@ -124,6 +156,7 @@ namespace Companions.Tests
             Assert.Equal("http://o/img.jpg", Utils.CompleteURL("http://h/p/page.html", "http://o/img.jpg"));
             Assert.Equal("http://www.o.cz/i.jpg", Utils.CompleteURL("http://h/page.html", "www.o.cz/i.jpg"));
             Assert.Equal("http://h/p/page.html", Utils.CompleteURL("http://h/p/page.html?a=1", ""));
+            Assert.Equal("http://h/p/", Utils.CompleteURL("http://h/p/q/page.html", ".."));
         }
 
         [Fact]
@@ -136,6 +169,9 @@ namespace Companions.Tests
             Assert.Equal("tři tisíce sedm", Utils.ConvertNumberToWord(3007));
             Assert.Equal("dvacet jedna tisíc", Utils.ConvertNumberToWord(21000));
             Assert.Equal("sto tisíc jedna", Utils.ConvertNumberToWord(100001));
+            Assert.Equal("sto jedna tisíc pět set", Utils.ConvertNumberToWord(101500));
+            Assert.Equal("dvě stě tisíc pět set", Utils.ConvertNumberToWord(200500));
+            Assert.Equal("sto dvacet tři tisíc čtyři sta padesát šest", Utils.ConvertNumberToWord(123456));
             Assert.Equal("jedna dva tři čtyři pět šest sedm", Utils.ConvertNumberToWord(1234567));
             Assert.Equal("1 234 567", Utils.FormatNumber(1234567, ' '));
             Assert.Equal("123", Utils.FormatNumber(123, ' '));
