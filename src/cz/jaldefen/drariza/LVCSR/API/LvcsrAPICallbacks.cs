@@ -265,20 +265,26 @@ namespace cz.jaldefen.drariza.LVCSR.API
 			bool bGetRescoreResult = false;
 			bool bGetCompPost = false;
 
+			// Each handler is read once into a local, so an unsubscribe from another thread cannot
+			// leave a null to be invoked.
+			GetBoolValue hGetOnlyCNOutputFromAcoustics = EventHandlerGetOnlyCNOutputFromAcoustics;
+
 			// Rescoring and posterior computation are only considered when one of the low four
 			// status bits is set.
 			if ((trbt.iStatus & 15) != 0)
 			{
-				if (null != EventHandlerGetComputePosteriors)
+				GetBoolValue hGetComputePosteriors = EventHandlerGetComputePosteriors;
+				if (null != hGetComputePosteriors)
 				{
 					// Both query handlers are always asked, even when the first returns true, and
 					// they receive the header before its status is masked.
-					bGetCompPost = EventHandlerGetComputePosteriors(ref trbt);
+					bGetCompPost = hGetComputePosteriors(ref trbt);
 				}
 
-				if (null != EventHandlerGetRescoreResult)
+				GetBoolValue hGetRescoreResult = EventHandlerGetRescoreResult;
+				if (null != hGetRescoreResult)
 				{
-					bGetRescoreResult = EventHandlerGetRescoreResult(ref trbt);
+					bGetRescoreResult = hGetRescoreResult(ref trbt);
 				}
 
 				if (bGetCompPost || bGetRescoreResult)
@@ -287,9 +293,10 @@ namespace cz.jaldefen.drariza.LVCSR.API
 					// notifications are skipped too.
 					if (trbt.lWordNumber != 0)
 					{
-						if (null != EventHandlerOnLongOperationBegin)
+						OnLongOperation hOnLongOperationBegin = EventHandlerOnLongOperationBegin;
+						if (null != hOnLongOperationBegin)
 						{
-							EventHandlerOnLongOperationBegin("Přepočítávání výsledku");
+							hOnLongOperationBegin("Přepočítávání výsledku");
 						}
 
 						// Rescoring runs before posteriors, so any confidences are computed on the
@@ -303,9 +310,10 @@ namespace cz.jaldefen.drariza.LVCSR.API
 
 						// Not reached if a native call throws, so Begin can be left without a
 						// matching End.
-						if (null != EventHandlerOnLongOperationEnd)
+						OnLongOperation hOnLongOperationEnd = EventHandlerOnLongOperationEnd;
+						if (null != hOnLongOperationEnd)
 						{
-							EventHandlerOnLongOperationEnd("Přepočítávání výsledku");
+							hOnLongOperationEnd("Přepočítávání výsledku");
 						}
 					}
 				}
@@ -314,10 +322,11 @@ namespace cz.jaldefen.drariza.LVCSR.API
 				// 0x0001. Subscribers see the masked value.
 				trbt.iStatus &= 0x7F7F;
 			}
-			else if (null != EventHandlerGetOnlyCNOutputFromAcoustics && EventHandlerGetOnlyCNOutputFromAcoustics(ref trbt))
+			else if (null != hGetOnlyCNOutputFromAcoustics && hGetOnlyCNOutputFromAcoustics(ref trbt))
 			{
-				// The header is not read again on this path.
+				// The native call changes the buffer in place, so the header is read again here too.
 				LvcsrAPI.WordGraphComputePosteriors(pcResultBufferType, CMonlyFromAcoustics);
+				Marshal.PtrToStructure(pcResultBufferType, trbt);
 			}
 
 			string strSource = LvcsrAPI.CharToString(trbt.apchSourceName);
@@ -360,9 +369,10 @@ namespace cz.jaldefen.drariza.LVCSR.API
 			{
 				if (bGetCompPost)
 				{
-					if (EventHandlerOnFinalResultAdaptation != null)
+					OnFinalResultAdaptation hOnFinalResultAdaptation = EventHandlerOnFinalResultAdaptation;
+					if (hOnFinalResultAdaptation != null)
 					{
-						EventHandlerOnFinalResultAdaptation(ref trbt);
+						hOnFinalResultAdaptation(ref trbt);
 					}
 				}
 			}
