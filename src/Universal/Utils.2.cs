@@ -179,11 +179,9 @@ namespace Universal
                     return ConvertNumberToWord(cislo.Substring(0, 1) + "00", false) + ConvertNumberToWord(cislo.Substring(2, 1), false) + ((cislo[2] >= '2') && (cislo[2] <= '4') ? "tisíce " : "tisíc ") + ConvertNumberToWord(cislo.Substring(3), false);
                 if (cislo[0] == '1')
                 {
-                    // For six digits starting with 1 followed by anything other than "00" the
-                    // whole remaining five digits are read as thousands, e.g. 123456 becomes "sto
-                    // " plus the words for 23456.
-                    if ((cislo[1].ToString() + cislo[2].ToString()).Equals("00")) return "sto tisíc " + ConvertNumberToWord(cislo.Substring(3), false);
-                    else return "sto " + ConvertNumberToWord(cislo.Substring(1), false);
+                    // With a nonzero ten-thousands digit the whole remaining five digits are read as
+                    // thousands, e.g. 123456 becomes "sto " plus the words for 23456.
+                    return "sto " + ConvertNumberToWord(cislo.Substring(1), false);
                 }
                 else
                     if (cislo[0] == '2') return "dvě stě " + ConvertNumberToWord(cislo.Substring(1), false);

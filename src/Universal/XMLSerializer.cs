@@ -585,11 +585,7 @@ namespace Universal
             {
                 if (aType.Equals(typeof(string)))
                     return "";
-                else if (output != null)
-                    return output;
-
-
-                return null;
+                return output;
 
             }
 
