@@ -878,7 +878,7 @@ namespace Companions
 
         private void soundVolume_Scroll(object sender, EventArgs e)
         {
-            float volume = (float)this.soundVolume.Value / 100.0f;
+            float volume = this.soundVolume.Value / 100.0f;
             volume = LvcsrAPI.LvcsrAPIWrapper.VolumeTransformInverse(SOUND_LOW, SOUND_HIGH, volume);
             LvcsrAPI.LvcsrAPIWrapper.SetSoundVolume(volume);
             LVCSRDiktat.Settings.Now.CurrentSettings.lSoundVolume = volume;
@@ -1121,7 +1121,7 @@ namespace Companions
 
         private bool recognized_ProcessCommand(ref Word word, ref LvcsrResponse aResulBuffer, ref string aPrintText)
         {
-            if (word.chAnnotation.Equals(('M').ToString() + '+'))
+            if (word.chAnnotation.Equals("M+"))
             {
                 aPrintText = "další fotku";
                 return true;
@@ -1144,7 +1144,7 @@ namespace Companions
             {
                 if (Word.lStartPosition >= 0)
                 {
-                    if (Word.chAnnotation.Equals(('M').ToString() + '+'))
+                    if (Word.chAnnotation.Equals("M+"))
                     {
                         PublicSpeech(SpeechSource.USER, new SpeechParams(text, timeBegin, timeEnd), true);
                         recognized.ClearAll();
@@ -1322,7 +1322,7 @@ namespace Companions
             this.WorkingDisable("Načítání seznamu fotografií");
         }
 
-        private void LoadFromFlickerPage(string content)
+        private void LoadFromFlickrPage(string content)
         {
             content = content.Substring(content.IndexOf("class=\"Section\""));
 
@@ -1381,7 +1381,7 @@ namespace Companions
                     ret.Seek(0, SeekOrigin.Begin);
                     string content = sr.ReadToEnd();
 
-                    LoadFromFlickerPage(content);
+                    LoadFromFlickrPage(content);
 
                     string s1 = content.Substring(content.IndexOf("class=\"Section\""));
                     if (s1.IndexOf("class=\"Pages\"") != -1)
@@ -1411,7 +1411,7 @@ namespace Companions
                                 ret.Seek(0, SeekOrigin.Begin);
                                 string content1 = sr.ReadToEnd();
 
-                                LoadFromFlickerPage(content1);
+                                LoadFromFlickrPage(content1);
                             }
                         }
                     }
@@ -1931,8 +1931,8 @@ namespace Companions
                 {
                     case "eca_photo_change_request":
                         xmlDoc = this.InamodeClient_OnIncommingMessage_Parse(aMessage);
-                        string action = (xmlDoc.GetElementsByTagName("photo")[0]).Attributes["action"].Value.ToString();
-                        System.Xml.XmlNode photoIdNode = (xmlDoc.GetElementsByTagName("photo")[0]).Attributes["photo_id"];
+                        string action = xmlDoc.GetElementsByTagName("photo")[0].Attributes["action"].Value;
+                        System.Xml.XmlNode photoIdNode = xmlDoc.GetElementsByTagName("photo")[0].Attributes["photo_id"];
 
                         this.Invoke(new MethodInvoker(delegate()
                         {
@@ -1968,7 +1968,7 @@ namespace Companions
                         xmlDoc = this.InamodeClient_OnIncommingMessage_Parse(aMessage);
                         Thread.Sleep(1300);
 
-                        String utterance = (xmlDoc.GetElementsByTagName("utterance")[0]).Attributes["text"].Value.ToString();
+                        String utterance = xmlDoc.GetElementsByTagName("utterance")[0].Attributes["text"].Value;
                         this.Invoke(new MethodInvoker(delegate()
                         {
                             if (!recordingPausedBySystem)
