@@ -74,7 +74,7 @@ namespace LVCSRDiktat {
         /// <summary>
         /// Char delimiter for dispaying numbers.
         /// </summary>
-        public char NUMBER_DELIMITER = (char)(' ');
+        public char NUMBER_DELIMITER = ' ';
 
         /// <summary>
         /// Default text font.
@@ -203,7 +203,7 @@ namespace LVCSRDiktat {
         protected LVCSRHandlersHolder callbackHandlers;
         protected bool callbackConnected;
 
-        internal virtual void fillData1(LvcsrResponse aResponse) {
+        internal virtual void fillResponseData(LvcsrResponse aResponse) {
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace LVCSRDiktat {
                     }
                 }
                 
-                fillData1(aResponse);
+                fillResponseData(aResponse);
                 // Drop the words the previous partial result put after the decoder's first changed
                 // word, then splice in the new ones, so finalWords always mirrors the decoder's
                 // current hypothesis. Example: firstCurrIndex 10, lFirstWordIdx 3, lastCurrIndex
@@ -337,7 +337,7 @@ namespace LVCSRDiktat {
                 // Record how much text the current result occupied before repainting. The
                 // difference afterwards (delta) shifts the positions of words that lie after the
                 // repainted range.
-                int orignalAmountShown = (this.lastCurrIndexRTF - this.firstCurrIndexRTF);
+                int originalAmountShown = (this.lastCurrIndexRTF - this.firstCurrIndexRTF);
                 int oldFirstCurrIdxRTF = this.firstCurrIndexRTF;
                 int oldFirstCurIdx = this.firstCurrIndex;
                 PrintWords(aResponse, this, ref this.firstCurrIndex, ref this.lastCurrIndex, firstIdxRecog, ref this.lastCurrIndexRTF, this.finalWords);
@@ -347,7 +347,7 @@ namespace LVCSRDiktat {
 
                 // Example: the result used 20 characters and now uses 27, so delta is 7, and every
                 // later word with a position at or after the old start moves right by 7.
-                int delta = (newAmountShown - orignalAmountShown);
+                int delta = (newAmountShown - originalAmountShown);
                 // Clamp oldFirstCurIdx in case the list shrank below it (for example after a stop
                 // command removed words); -1 means the list is empty and the shift starts at
                 // position 0.
@@ -518,11 +518,11 @@ namespace LVCSRDiktat {
             Select(wavPlayStats.currStart, wavPlayStats.currLength);
             this.SelectionBackColorClear();
             int iStartPos = this.wavsToPlayIndexes[0].lStartPos;
-            int iLegnt = this.wavsToPlayIndexes[0].lEndPos - iStartPos;
-            Select(iStartPos, iLegnt);
+            int iLength = this.wavsToPlayIndexes[0].lEndPos - iStartPos;
+            Select(iStartPos, iLength);
             this.SelectionBackColor = COLOR_BG_PLAY;
             this.wavPlayStats.currStart = iStartPos;
-            this.wavPlayStats.currLength = iLegnt;
+            this.wavPlayStats.currLength = iLength;
             // Collapse the selection so the highlight stays visible and is not covered by the
             // selection colour.
             Select(this.SelectionStart, 0);
@@ -1883,8 +1883,8 @@ namespace LVCSRDiktat {
                     } else if (wordIndexes[0] == -1) {
                         maxIndex = 0;
                         actWavToPlay.iStartTime = 0;
-                        for (int kkk = 0; kkk < this.finalWords.Count - 1; kkk++) {
-                            maxIndex = kkk;
+                        for (int k = 0; k < this.finalWords.Count - 1; k++) {
+                            maxIndex = k;
                             if (this.finalWords[maxIndex].lStartPosition >= 0) break;
                         }
                         actWavToPlay.iEndTime = this.finalWords[maxIndex].lStartTime;
@@ -1899,8 +1899,8 @@ namespace LVCSRDiktat {
                         actWtpwi.lWav = actWavToPlay.sFile;
                         this.wavsToPlayIndexes.Add(actWtpwi);
                     } else if (wordIndexes[1] == -1) {
-                        for (int kkk = 1; kkk <= this.finalWords.Count; kkk++) {
-                            minIndex = this.finalWords.Count - kkk;
+                        for (int k = 1; k <= this.finalWords.Count; k++) {
+                            minIndex = this.finalWords.Count - k;
                             if (this.finalWords[minIndex].lStartPosition >= 0) break;
                         }
                         actWavToPlay.iStartTime = this.finalWords[minIndex].lEndTime;
@@ -2095,10 +2095,10 @@ namespace LVCSRDiktat {
             // then update text
             if (AfterReplace != null) {
                 String oldText = this.SelectedText;
-                int selStarty = this.SelectionStart;
+                int selStart = this.SelectionStart;
 
                 this.SelectedText = aText;
-                AfterReplace(selStarty, oldText, aText.Length);
+                AfterReplace(selStart, oldText, aText.Length);
             } else {
                 this.SelectedText = aText;
             }
@@ -2106,7 +2106,7 @@ namespace LVCSRDiktat {
 
         public enum WordType : byte { NONE, STANDARD, COMMAND, USER, SYSTEM }
         public bool recognizedUpdating;
-        public static string LVCSR_Tags_HIDE = 'H'.ToString();
+        public static string LVCSR_Tags_HIDE = "H";
 
         /// <summary>
         /// Holds information on text format. True - final words.
@@ -2443,8 +2443,8 @@ namespace LVCSRDiktat {
                 i++;
             }
             //doplnim nulu
-            object add1 = revertDict["|_"];
-            int nul = add1 == null ? 0 : (int)add1;
+            object lineBreakEntry = revertDict["|_"];
+            int lineBreakId = lineBreakEntry == null ? 0 : (int)lineBreakEntry;
 
             //rozsah ¨modifikovaných slov
             int[] lastMod = new int[] { -1, -1 };
@@ -2479,9 +2479,9 @@ namespace LVCSRDiktat {
                             }
                         if (lastWordIdx >= 0)
                             if ((byte)LvcsrAPI.Slovnik[actWord1.lDecoderUnitNumber].vocabularyInfo.Type == (byte)DecoderUnitType.PISMENA) {
-                                object add2 = revertDict["START_SPELLING"];
-                                int nu2 = add2 == null ? 0 : (int)add2;
-                                ret[lastWordIdx--] = nu2;
+                                object spellingStartEntry = revertDict["START_SPELLING"];
+                                int spellingStartId = spellingStartEntry == null ? 0 : (int)spellingStartEntry;
+                                ret[lastWordIdx--] = spellingStartId;
                             }
                     }
 
@@ -2508,7 +2508,7 @@ namespace LVCSRDiktat {
                         if (!actWord.Equals(""))
                             this.GetContext_internal(ref revertDict, ref actWord, ref lastWordIdx, ref ret, ref aCount, ref lastWord);
                         // A line break adds the id of "|_" (0 if missing) as a context word.
-                        if (lastWordIdx >= 0) ret[lastWordIdx--] = nul;
+                        if (lastWordIdx >= 0) ret[lastWordIdx--] = lineBreakId;
                     } else if (" \t".IndexOf(txt[i1]) != -1) {
                         //probel, vložíme slovo
                         if (!actWord.Equals(""))
@@ -2519,32 +2519,32 @@ namespace LVCSRDiktat {
                 }
             }
             this.contextUpperCase = false;
-            bool lINN = false;
+            bool decided = false;
             // -1 means the text starts there: capitalise. An id of 0 means the word was unknown,
             // so its own last character decides.
-            if (!lINN && ret[aCount - 1] == -1) {
-                lINN = true;
+            if (!decided && ret[aCount - 1] == -1) {
+                decided = true;
                 contextUpperCase = true;
             }
-            if (!lINN && ret[aCount - 1] == 0) {
-                lINN = true;
+            if (!decided && ret[aCount - 1] == 0) {
+                decided = true;
                 contextUpperCase = false;
                 if (!(lastWord.Equals("")))
                     if (".?!".IndexOf(lastWord[lastWord.Length - 1]) != -1)
                         contextUpperCase = true;
             }
             VocabularyItem testBuffr = null;
-            if (!lINN) {
+            if (!decided) {
                 testBuffr = LvcsrAPI.Slovnik[0][ret[aCount - 1]];
                 if (testBuffr.chWord.Length == 1 && testBuffr.chWord.IndexOfAny(".?!".ToCharArray()) != -1) {
-                    lINN = true;
+                    decided = true;
                     contextUpperCase = true;
                 }
             }
-            if (!lINN && !testBuffr.chAnnotation.Equals(""))
+            if (!decided && !testBuffr.chAnnotation.Equals(""))
                 if (testBuffr.chAnnotation[0] == 'M' && testBuffr.chAnnotation[1] == '|') {
                     contextUpperCase = true;
-                    lINN = true;
+                    decided = true;
                 }
             for (i = 0; i < ret.Length; i++) if (ret[i] == -1) ret[i] = 0;
             return ret;
@@ -2566,8 +2566,8 @@ namespace LVCSRDiktat {
             }
             if (actRetVal == null) {
                 if (",.?!".IndexOf(slovo[slovo.Length - 1]) != -1) {
-                    object retRetVerVal = revertDict[slovo[slovo.Length - 1].ToString()];
-                    if (retRetVerVal != null) {
+                    object punctuationId = revertDict[slovo[slovo.Length - 1].ToString()];
+                    if (punctuationId != null) {
                         slovo = slovo.Substring(0, slovo.Length - 1);
                         actRetVal = revertDict[slovo];
                         if (actRetVal == null) {
@@ -2580,12 +2580,12 @@ namespace LVCSRDiktat {
                         if (actRetVal != null) {
                             //prirazeni lastWord
                             if (lastWordIdx == aCount - 1) lastWord = slovo[slovo.Length - 1].ToString();
-                            if (lastWordIdx >= 0) lastWords[lastWordIdx--] = (int)retRetVerVal;
+                            if (lastWordIdx >= 0) lastWords[lastWordIdx--] = (int)punctuationId;
                         }
                     }
                 }
             }
-            if (actRetVal == null) actRetVal = (int)0;
+            if (actRetVal == null) actRetVal = 0;
             //prirazeni lastWord
             if (lastWordIdx == aCount - 1) lastWord = slovo;
             slovo = "";
@@ -2612,10 +2612,10 @@ namespace LVCSRDiktat {
             }
             if (actRetVal == null) {
                 if (",.?!".IndexOf(slovo[slovo.Length - 1]) != -1) {
-                    object retRetVerVal = revertDict[slovo[slovo.Length - 1].ToString()];
+                    object punctuationId = revertDict[slovo[slovo.Length - 1].ToString()];
                     char actCh = slovo[slovo.Length - 1];
                     string actChr = actCh.ToString();
-                    if (retRetVerVal != null) {
+                    if (punctuationId != null) {
                         string slovo1 = slovo.Substring(0, slovo.Length - 1);
                         found = slovo1;
                         actRetVal = revertDict[slovo1];
@@ -2861,15 +2861,15 @@ namespace LVCSRDiktat {
         public void FindNextCommas(bool aForward) {
             string bufferTxt = this.Text;
             int find = -2;
-            int lengd = 0;
+            int offset = 0;
             if (aForward) {
                 while (find == -2) {
-                    find = Find("....", this.SelectionStart + this.SelectionLength + lengd, -1, RichTextBoxFinds.NoHighlight);
+                    find = Find("....", this.SelectionStart + this.SelectionLength + offset, -1, RichTextBoxFinds.NoHighlight);
                     if (find != -1) {
                         int[] wordinds = FindNearestTaggedWord(find + 1);
                         if (wordinds[0] == wordinds[1] && wordinds[0] != -1
                             && !finalWords[wordinds[0]].chWord.Replace(".", "").Equals("")) {
-                            lengd = finalWords[wordinds[0]].lLength + find - this.SelectionStart - this.SelectionLength;
+                            offset = finalWords[wordinds[0]].lLength + find - this.SelectionStart - this.SelectionLength;
                             find = -2;
                         } else {
                             int cnt = 0;
@@ -2883,14 +2883,14 @@ namespace LVCSRDiktat {
                 if (find != -1) return;
                 //vypravíme druhou část
                 find = -2;
-                lengd = 0;
+                offset = 0;
                 while (find == -2) {
-                    find = Find("....", lengd, this.SelectionStart + this.SelectionLength, RichTextBoxFinds.NoHighlight);
+                    find = Find("....", offset, this.SelectionStart + this.SelectionLength, RichTextBoxFinds.NoHighlight);
                     if (find != -1) {
                         int[] wordinds = FindNearestTaggedWord(find + 1);
                         if (wordinds[0] == wordinds[1] && wordinds[0] != -1
                             && !finalWords[wordinds[0]].chWord.Replace(".", "").Equals("")) {
-                            lengd = find + finalWords[wordinds[0]].lLength;
+                            offset = find + finalWords[wordinds[0]].lLength;
                             find = -2;
                         } else {
                             int cnt = 0;
@@ -2904,12 +2904,12 @@ namespace LVCSRDiktat {
                 return;
             }
             while (find == -2) {
-                find = Find("....", 0, this.SelectionStart - lengd, RichTextBoxFinds.NoHighlight | RichTextBoxFinds.Reverse);
+                find = Find("....", 0, this.SelectionStart - offset, RichTextBoxFinds.NoHighlight | RichTextBoxFinds.Reverse);
                 if (find != -1) {
                     int[] wordinds = FindNearestTaggedWord(find + 1);
                     if (wordinds[0] == wordinds[1] && wordinds[0] != -1
                         && !finalWords[wordinds[0]].chWord.Replace(".", "").Equals("")) {
-                        lengd = this.SelectionStart - find;
+                        offset = this.SelectionStart - find;
                         find = -2;
                     } else {
                         int cnt = 0;
@@ -2924,14 +2924,14 @@ namespace LVCSRDiktat {
             if (find != -1) return;
             //zpETKA
             find = -2;
-            lengd = 0;
+            offset = 0;
             while (find == -2) {
-                find = Find("....", this.SelectionStart, this.TextLength - lengd, RichTextBoxFinds.NoHighlight | RichTextBoxFinds.Reverse);
+                find = Find("....", this.SelectionStart, this.TextLength - offset, RichTextBoxFinds.NoHighlight | RichTextBoxFinds.Reverse);
                 if (find != -1) {
                     int[] wordinds = FindNearestTaggedWord(find + 1);
                     if (wordinds[0] == wordinds[1] && wordinds[0] != -1
                         && !finalWords[wordinds[0]].chWord.Replace(".", "").Equals("")) {
-                        lengd = this.TextLength - find;
+                        offset = this.TextLength - find;
                         find = -2;
                     } else {
                         int cnt = 0;

@@ -256,10 +256,10 @@ namespace LVCSRDiktat {
       Process.Start(((Label)sender).Text);
     }
 
-    private void logo2pictureBox_Click(object sender, EventArgs e) {
+    private void imgLogo_Click(object sender, EventArgs e) {
     }
 
-    private void textBoxDescription2_LinkClicked(object sender, LinkClickedEventArgs e) {
+    private void tbDescription_LinkClicked(object sender, LinkClickedEventArgs e) {
       // Only the text after the first '#' is started. If there is no '#', IndexOf returns -1, so
       // the whole link text is used.
       Process.Start(e.LinkText.Substring(e.LinkText.IndexOf('#') + 1));
@@ -365,7 +365,7 @@ namespace LVCSRDiktat {
       this.tbDescription.TabIndex = 45;
       this.tbDescription.TabStop = false;
       this.tbDescription.Text = "Description";
-      this.tbDescription.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.textBoxDescription2_LinkClicked);
+      this.tbDescription.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.tbDescription_LinkClicked);
       // 
       // gbComponents
       // 
@@ -428,7 +428,7 @@ namespace LVCSRDiktat {
       this.imgLogo.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
       this.imgLogo.TabIndex = 43;
       this.imgLogo.TabStop = false;
-      this.imgLogo.Click += new System.EventHandler(this.logo2pictureBox_Click);
+      this.imgLogo.Click += new System.EventHandler(this.imgLogo_Click);
       // 
       // lProductName
       // 

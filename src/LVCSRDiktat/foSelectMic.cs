@@ -237,8 +237,8 @@ namespace LVCSRDiktat
         public static ReturnedDevices CheckDevices(System.Windows.Forms.Form owner ,ref string aDeviceIn, ref string aDeviceOut)
         {
             // Copies of the incoming names, compared at the end to set Changed.
-            string aCpuDI = aDeviceIn;
-            string aCpuDO = aDeviceOut;
+            string oldDeviceIn = aDeviceIn;
+            string oldDeviceOut = aDeviceOut;
 
             ReturnedDevices res = new ReturnedDevices();
 
@@ -283,9 +283,9 @@ namespace LVCSRDiktat
             }
 
             // object.Equals also compares nulls, and null stands for the system default.
-            if (!object.Equals(aCpuDO, aDeviceOut))
+            if (!object.Equals(oldDeviceOut, aDeviceOut))
                 res.Changed = true;
-            if (!object.Equals(aCpuDI, aDeviceIn))
+            if (!object.Equals(oldDeviceIn, aDeviceIn))
                 res.Changed = true;
 
             return res;
@@ -338,9 +338,9 @@ namespace LVCSRDiktat
             but.Location = new System.Drawing.Point(lb.Left + lb.Width + 8, 8);
             wait.CancelButton = but;
             wait.Controls.Add(but);
-            int lbw = lb.Width;
+            int labelWidth = lb.Width;
             lb.AutoSize = false;
-            lb.Size = new System.Drawing.Size(lbw, but.Height);
+            lb.Size = new System.Drawing.Size(labelWidth, but.Height);
             wait.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             // Width ends 8 px past the button. Height is 8 + 26 + 8 = 42 px.
             wait.ClientSize = new System.Drawing.Size(but.Left + but.Width + 8, (2 * 8) + but.Height);

@@ -174,10 +174,10 @@ namespace LVCSRDiktat.OldLoad.V199 {
                 while (lActiveFile < lFilesCount) {
                     // The name uses the count before the read and the stored index the count after
                     // it, so the third entry becomes "sources/0" at index 3.
-                    string sss = "Sources/" + (lActiveFile - 2).ToString();
+                    string sourceName = "Sources/" + (lActiveFile - 2).ToString();
                     GetDescriptionCurrFile();
                     GetDataCurrFile(null, true);
-                    obsah.Add(sss.ToLowerInvariant(), lActiveFile);
+                    obsah.Add(sourceName.ToLowerInvariant(), lActiveFile);
                 }
             }
             int lIndex;
