@@ -395,13 +395,13 @@ namespace LVCSRDiktat {
                         // this fixes the broken case when no change acured in frame in so that no changes where made in the final words. than the aLastWord word pos markers fell off
 
                         // all comands finnish? deletes the last word of the command it self.
-                        int[] nTag1 = FindNearestTaggedWord(this.SelectionStart);
-                        int delCount1 = this.finalWords[nTag1[0]].lLength;
-                        int delStart1 = this.finalWords[nTag1[0]].lStartPosition;
-                        if (this.TextLength > delStart1 + delCount1) {
-                            if (this.Text[delStart1 + delCount1].Equals(' ')) delCount1++;
+                        int[] nTag = FindNearestTaggedWord(this.SelectionStart);
+                        int delCount = this.finalWords[nTag[0]].lLength;
+                        int delStart = this.finalWords[nTag[0]].lStartPosition;
+                        if (this.TextLength > delStart + delCount) {
+                            if (this.Text[delStart + delCount].Equals(' ')) delCount++;
                         }
-                        this.Select(delStart1, delCount1);
+                        this.Select(delStart, delCount);
                         this.ReplaceSelection("", true);
 
                         this.firstCurrIndexRTF = FindNearestSafeInsertSpot();
@@ -585,11 +585,10 @@ namespace LVCSRDiktat {
             // In dummy mode the word before the repaint point is walked only to rebuild number and
             // capitalisation state. Nothing is printed and positions are not touched.
             if (this.PublicWordDummyMode) return;
-            bool space = aSpace;
             Word actWord = this.finalWords[aWordsIndexes[0]];
             // The position skips the leading space, so lStartPosition points at the first visible
             // character.
-            actWord.lStartPosition = this.SelectionStart + (space ? 1 : 0);
+            actWord.lStartPosition = this.SelectionStart + (aSpace ? 1 : 0);
 
             // A posterior rounded to 2 decimals is compared with TEXT_TRESHOLD. Example: 0.895
             // rounds to 0.90 and counts as confident at the default 0.9.
@@ -599,23 +598,23 @@ namespace LVCSRDiktat {
             if (aSpecialParam == 0) {
                 // A full stop directly after an existing full stop is not printed, so the text
                 // never shows two.
-                if (aWord.Equals(".") && !space) {
+                if (aWord.Equals(".") && !aSpace) {
                     if (this.SelectionStart > 0 && this.Text[this.SelectionStart - 1].Equals('.')) {
                         aPrintIt = false;
                     }
                 }
                 if (aPrintIt)
-                    this.SelectedText = (space ? " " : "") + aWord;
+                    this.SelectedText = (aSpace ? " " : "") + aWord;
                 actWord.lLength = aWord.Length;
             } else {
                 if (aSpecialParam == 1) {
                     this.SelectionColor = COLOR_TEMPLATE;
-                    this.SelectedText = (space ? " " : "") + aWord;
+                    this.SelectedText = (aSpace ? " " : "") + aWord;
                     actWord.lLength = aWord.Length;
                 }
                 if (aSpecialParam == 2) {
                     this.SelectionColor = COLOR_UNKNOWN_COMMAND;
-                    this.SelectedText = (space ? " " : "") + aWord;
+                    this.SelectedText = (aSpace ? " " : "") + aWord;
                     actWord.lLength = aWord.Length;
                 }
             }
@@ -872,11 +871,10 @@ namespace LVCSRDiktat {
                     }
                     break;
                 case ".TXT":
-                    string bufr2 = this.Text;
                     try {
                         // Plain text is written in code page 1250, the same encoding as the error
                         // dump.
-                        File.WriteAllText(aFileName, bufr2, Encoding.GetEncoding(1250));
+                        File.WriteAllText(aFileName, this.Text, Encoding.GetEncoding(1250));
                         ret = true;
                     } catch (Exception e) {
                         MessageBox.Show(Utils.GetExceptionForShowing(e), "Chyba při ukládání", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -922,7 +920,7 @@ namespace LVCSRDiktat {
                 return true;
             }
             TSave_Words saved;
-            string _currSetID_Mine;
+            string currentSetId;
             try {
                 //load zip
                 Zipper.OpenArchive(aFileName);
@@ -930,12 +928,12 @@ namespace LVCSRDiktat {
                 if (saved != null) {
                     saved.RepairData();
                 }
-                LvcsrAPI.GetSetInfo(out _currSetID_Mine);
+                LvcsrAPI.GetSetInfo(out currentSetId);
 
                 // An archive made with another vocabulary set can be handed to OpenSet. If that
                 // returns true, opening is left to the new set and false is returned. Otherwise
                 // the archive is reopened and loaded into the current set.
-                if (!saved.VocabularyID.Equals(_currSetID_Mine)) {
+                if (!saved.VocabularyID.Equals(currentSetId)) {
                     Zipper.CloseArchive();
                     if (OpenSet != null) {
                         if (OpenSet(saved.VocabularyName, aFileName)) return false;
@@ -992,8 +990,7 @@ namespace LVCSRDiktat {
                 bufs = bufs.Replace("\\v\\", "\\");
                 bufs = bufs.Replace("\\v ", "");
                 this.Rtf = bufs;
-                DialogResult savingWavs = DialogResult.None;
-                savingWavs = MessageBox.Show("Tento soubor je uložen ve starém formátu, bude otevřen pouze jako formátovaný text.\r\nChcete uložit WAV soubory, které obsahuje?", "Otevřít soubor", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+                DialogResult savingWavs = MessageBox.Show("Tento soubor je uložen ve starém formátu, bude otevřen pouze jako formátovaný text.\r\nChcete uložit WAV soubory, které obsahuje?", "Otevřít soubor", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
                 FolderBrowserDialog fbf = new FolderBrowserDialog();
                 fbf.Description = "Vyberte adresář, do kterého se uloží wavy";
                 bool moveTempWavs = false;
@@ -1054,16 +1051,16 @@ namespace LVCSRDiktat {
         /// </summary>
         public bool insertFile(string aFileName, string aWavSavePath, bool aOverwriteExistingFile, bool aTrimPath) {
             TSave_Words saved;
-            string _currSetID_Mine;
+            string currentSetId;
             try {
                 //load zip
                 Zipper.OpenArchive(aFileName);
-                LvcsrAPI.GetSetInfo(out _currSetID_Mine);
+                LvcsrAPI.GetSetInfo(out currentSetId);
                 saved = Zipper.ExtractMainData();
                 if (saved != null) {
                     saved.RepairData();
                 }
-                saved.VocabularyID.Equals(_currSetID_Mine);
+                saved.VocabularyID.Equals(currentSetId);
             } catch (Exception e) {
                 Zipper.CloseArchive();
                 MessageBox.Show(Utils.GetExceptionForShowing(e), "Vložit soubor", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1298,7 +1295,7 @@ namespace LVCSRDiktat {
                     isNum = false;
                     if (actWord.lDecoderUnitNumber != 0) {
                         // this is a one-character-word unit
-                        if ((byte)LvcsrAPI.Slovnik[actWord.lDecoderUnitNumber].vocabularyInfo.Type == (byte)DecoderUnitType.PISMENA)
+                        if (LvcsrAPI.Slovnik[actWord.lDecoderUnitNumber].vocabularyInfo.Type == DecoderUnitType.PISMENA)
                             isNum = true;
                     }
                     // 'C' annotations have the form "C<start>_<end>[_<mod>]". start is the numeric
@@ -1477,8 +1474,7 @@ namespace LVCSRDiktat {
                                 // The host may rewrite an unknown command's text. true keeps the
                                 // unknown-command colour; false prints it as normal text.
                                 if (this.ProcessCommand != null) {
-                                    bool retval1 = ProcessCommand(ref actWord, ref aResponse, ref actText);
-                                    if (retval1) tmpParam = 2;
+                                    if (ProcessCommand(ref actWord, ref aResponse, ref actText)) tmpParam = 2;
                                     else tmpParam = 0;
                                 }
                                 if (nextLetterUpperCaseFlag && !isNum)
@@ -1523,8 +1519,7 @@ namespace LVCSRDiktat {
                             // exists earlier on the same line, in which case the closing “ is
                             // printed with no space before it.
                             if (actWord.chWord.Equals("\"")) {
-                                int parMarkPos = -1;
-                                parMarkPos = this.Text.LastIndexOfAny("„“".ToCharArray(), this.SelectionStart - 1);
+                                int parMarkPos = this.Text.LastIndexOfAny("„“".ToCharArray(), this.SelectionStart - 1);
                                 if (parMarkPos != -1) {
                                     if (this.Text[parMarkPos].Equals('„')) {
                                         string parSubStr = this.Text.Substring(0, this.SelectionStart);
@@ -1678,9 +1673,9 @@ namespace LVCSRDiktat {
         }
         public void PrepareVocabularies(List<List<ReplaceWord>> replaceWords, List<List<UserVocItem>> userVocItems, List<List<UserVocItem>> userVocItemsSystem) {
             try {
-                String _currSetID_Mine;
-                tSetInfo _currSetInfo = LvcsrAPI.GetSetInfo(out _currSetID_Mine);
-                LvcsrAPI.GetAllVocabularies(_currSetInfo.DecoderUnitNumber);
+                String currentSetId;
+                tSetInfo currentSetInfo = LvcsrAPI.GetSetInfo(out currentSetId);
+                LvcsrAPI.GetAllVocabularies(currentSetInfo.DecoderUnitNumber);
 
                 if (userVocItems != null) ProcessUserItems(userVocItems, userVocItemsSystem);
                 if (replaceWords != null) {
@@ -1712,7 +1707,7 @@ namespace LVCSRDiktat {
                     if (!finalWords[wordIndexes[0]].chAnnotation.Equals("M|")
                         && !finalWords[wordIndexes[0]].chAnnotation.Equals("H")
                         && (finalWords[wordIndexes[0]].lDecoderUnitNumber == 0
-                        || ((byte)LvcsrAPI.Slovnik[finalWords[wordIndexes[0]].lDecoderUnitNumber].vocabularyInfo.Type != (byte)DecoderUnitType.PISMENA
+                        || (LvcsrAPI.Slovnik[finalWords[wordIndexes[0]].lDecoderUnitNumber].vocabularyInfo.Type != DecoderUnitType.PISMENA
                         || LvcsrAPI.GetLastSetDecoderUnit() != finalWords[wordIndexes[0]].lDecoderUnitNumber))) {
                         //the last word is ok
                         this.SelectionStart = finalWords[wordIndexes[0]].lStartPosition + finalWords[wordIndexes[0]].lLength;
@@ -1814,8 +1809,8 @@ namespace LVCSRDiktat {
                             if ((actWord.sSource != null) && actWord.sSource.Equals(actWavToPlay.sFile)) {
                                 if (actWavToPlay.iEndTime != actWord.lStartTime) {
                                     int from = this.wavsToPlayIndexes[this.wavsToPlayIndexes.Count - 1].lEndPos;
-                                    int num = actWord.lStartPosition - from;
-                                    string sep = this.Text.Substring(from, num);
+                                    int gapLength = actWord.lStartPosition - from;
+                                    string sep = this.Text.Substring(from, gapLength);
                                     if (sep.Trim().Equals("")) {
                                         if (actWavToPlay.sFile != null) this.wavsToPlay.Add(actWavToPlay);
                                         actWavToPlay = new WavToPlay();
@@ -1924,10 +1919,10 @@ namespace LVCSRDiktat {
                         actWtpwi.index = -1;
                         actWtpwi.iStartTime = actWavToPlay.iStartTime;
                         actWtpwi.iEndTime = actWavToPlay.iEndTime;
-                        int num = this.finalWords[wordIndexes[0]].lStartPosition + this.finalWords[wordIndexes[0]].lLength;
-                        string sep = this.Text.Substring(num, this.finalWords[minIndex].lStartPosition - num);
+                        int gapStart = this.finalWords[wordIndexes[0]].lStartPosition + this.finalWords[wordIndexes[0]].lLength;
+                        string sep = this.Text.Substring(gapStart, this.finalWords[minIndex].lStartPosition - gapStart);
                         actWtpwi.lEndPos = this.finalWords[wordIndexes[1]].lStartPosition;
-                        actWtpwi.lStartPos = num;
+                        actWtpwi.lStartPos = gapStart;
                         if (!sep.Trim().Equals("")) {
                             actWtpwi.lEndPos = actWtpwi.lEndPos - (sep.Length - sep.TrimEnd().Length);
                             actWtpwi.lStartPos = actWtpwi.lStartPos + (sep.Length - sep.TrimStart().Length);
@@ -1964,8 +1959,8 @@ namespace LVCSRDiktat {
             }
             if (this.wavsToPlay.Count > 0) {
                 bool pausePls = false;
-                foreach (WavToPlay ffg in this.wavsToPlay) {
-                    if ((ffg.iEndTime - ffg.iStartTime) > 0) {
+                foreach (WavToPlay wav in this.wavsToPlay) {
+                    if ((wav.iEndTime - wav.iStartTime) > 0) {
                         pausePls = true;
                         break;
                     }
@@ -2386,8 +2381,7 @@ namespace LVCSRDiktat {
                 }
                 if (!text.Equals(""))
                     text += "\r\n";
-                string formatString = "";
-                formatString = String.Format("{2:0.00} {0}{1}",
+                string formatString = String.Format("{2:0.00} {0}{1}",
                     wordStr, (actWord.chAnnotation.Equals(" ") ? ""
                     : "(" + actWord.chAnnotation + ")"), actWord.dPosteriorProbability);
                 if (actWord.chAnnotation.Equals(LVCSR_Tags_HIDE))
@@ -2428,8 +2422,7 @@ namespace LVCSRDiktat {
             int[] ret = new int[aCount];
             string lastWord = "";
             int lastWordIdx = aCount - 1;
-            string txt = null;
-            txt = this.Text;
+            string txt = this.Text;
             string actWord = "";
             // Lookup is by text from a copy of the name table. User spellings are added without
             // overwriting system names.
@@ -2478,7 +2471,7 @@ namespace LVCSRDiktat {
                                 ret[lastWordIdx--] = x;
                             }
                         if (lastWordIdx >= 0)
-                            if ((byte)LvcsrAPI.Slovnik[actWord1.lDecoderUnitNumber].vocabularyInfo.Type == (byte)DecoderUnitType.PISMENA) {
+                            if (LvcsrAPI.Slovnik[actWord1.lDecoderUnitNumber].vocabularyInfo.Type == DecoderUnitType.PISMENA) {
                                 object spellingStartEntry = revertDict["START_SPELLING"];
                                 int spellingStartId = spellingStartEntry == null ? 0 : (int)spellingStartEntry;
                                 ret[lastWordIdx--] = spellingStartId;
@@ -2613,8 +2606,7 @@ namespace LVCSRDiktat {
             if (actRetVal == null) {
                 if (",.?!".IndexOf(slovo[slovo.Length - 1]) != -1) {
                     object punctuationId = revertDict[slovo[slovo.Length - 1].ToString()];
-                    char actCh = slovo[slovo.Length - 1];
-                    string actChr = actCh.ToString();
+                    string actChr = slovo[slovo.Length - 1].ToString();
                     if (punctuationId != null) {
                         string slovo1 = slovo.Substring(0, slovo.Length - 1);
                         found = slovo1;
@@ -2663,8 +2655,7 @@ namespace LVCSRDiktat {
         public List<ContextClass> GetContextAsText() {
             List<ContextClass> ret = new List<ContextClass>(finalWords.Count);
             string lastWord = "";
-            string txt = null;
-            txt = this.Text;
+            string txt = this.Text;
             string actWord = "";
             Hashtable revertDict = new Hashtable(LvcsrAPI.Slovnik[0].nameTable);
             //doplnime do hešovací tabulky i uživatelská slova pro tento jazyk
@@ -2712,7 +2703,7 @@ namespace LVCSRDiktat {
                                     ret.Add(new ContextClass(actWord1.lStartPosition, actWord1.chWord, actWord1.lWordID));
                         }
 
-                        if ((byte)LvcsrAPI.Slovnik[actWord1.lDecoderUnitNumber].vocabularyInfo.Type == (byte)DecoderUnitType.PISMENA)
+                        if (LvcsrAPI.Slovnik[actWord1.lDecoderUnitNumber].vocabularyInfo.Type == DecoderUnitType.PISMENA)
                             if (actWord1.lStartPosition >= 0)
                                 ret.Add(new ContextClass(actWord1.lStartPosition, "START_SPELLING", LvcsrAPI.Slovnik[0].GetWordIndex("START_SPELLING")));
                     }
@@ -3033,8 +3024,7 @@ namespace LVCSRDiktat {
                 // Only words fully inside the selection are copied, together with their grouped
                 // followers.
                 for (int i = wordIndexes[1]; i != -1 && i < this.finalWords.Count; i++) {
-                    Word actWord = null;
-                    actWord = this.finalWords[i];
+                    Word actWord = this.finalWords[i];
                     if (actWord.lStartPosition >= 0) {
                         if (actWord.lStartPosition + actWord.lLength > this.SelectionStart + this.SelectionLength)
                             break;
@@ -3043,8 +3033,7 @@ namespace LVCSRDiktat {
                             newWord.lStartPosition = actWord.lStartPosition - selectionStart;
                             saving.Words.Add(newWord);
                             for (int m = 1; m <= newWord.nextWords; m++) {
-                                Word newWord2 = this.finalWords[i + m].CopyIt();
-                                saving.Words.Add(newWord2);
+                                saving.Words.Add(this.finalWords[i + m].CopyIt());
                             }
                         }
                     }

@@ -252,34 +252,34 @@ namespace LVCSRDiktat
 
             while (inDev == DialogResult.Retry || outDev == DialogResult.Retry)
             {
-                WaitParems waitParem = new WaitParems();
-                waitParem.mixer = mMixers.Recording;
-                waitParem.name = aDeviceIn;
-                waitParem.type = DeviceType.IN;
+                WaitParams waitParams = new WaitParams();
+                waitParams.mixer = mMixers.Recording;
+                waitParams.name = aDeviceIn;
+                waitParams.type = DeviceType.IN;
                 foSelectMic selMic = new foSelectMic();
                 // Each check uses a new form instance and with it a new worker.
-                inDev = selMic.checkDevice(owner, waitParem, ref aDeviceIn, ref aDeviceOut);
+                inDev = selMic.checkDevice(owner, waitParams, ref aDeviceIn, ref aDeviceOut);
                 selMic.Dispose();
                 selMic = null;
 
                 if (inDev == DialogResult.Cancel)
                     return null;
 
-                res.InDevice = waitParem.RES_DevID;
+                res.InDevice = waitParams.RES_DevID;
 
-                waitParem = new WaitParems();
-                waitParem.mixer = mMixers.Playback;
-                waitParem.name = aDeviceOut;
-                waitParem.type = DeviceType.OUT;
+                waitParams = new WaitParams();
+                waitParams.mixer = mMixers.Playback;
+                waitParams.name = aDeviceOut;
+                waitParams.type = DeviceType.OUT;
                 selMic = new foSelectMic();
-                outDev = selMic.checkDevice(owner, waitParem, ref aDeviceIn, ref aDeviceOut);
+                outDev = selMic.checkDevice(owner, waitParams, ref aDeviceIn, ref aDeviceOut);
                 selMic.Dispose();
                 selMic = null;
 
                 if (outDev == DialogResult.Cancel)
                     return null;
 
-                res.OutDevice = waitParem.RES_DevID;
+                res.OutDevice = waitParams.RES_DevID;
             }
 
             // object.Equals also compares nulls, and null stands for the system default.
@@ -296,7 +296,7 @@ namespace LVCSRDiktat
         /// RES_DevID. Returns Retry when the user confirms a new choice in the main dialog and
         /// Cancel when the user dismisses it.
         /// </summary>
-        DialogResult checkDevice(System.Windows.Forms.Form owner, WaitParems waitFor, ref string aDeviceIn, ref string aDeviceOut)
+        DialogResult checkDevice(System.Windows.Forms.Form owner, WaitParams waitFor, ref string aDeviceIn, ref string aDeviceOut)
         {
             foreach (DeviceReturned a in GetAllDevices(waitFor.type, true))
             {
@@ -371,7 +371,7 @@ namespace LVCSRDiktat
             return DialogResult.OK;
         }
 
-        private class WaitParems
+        private class WaitParams
         {
             public WaveLib.AudioMixer.Mixer mixer;
             public string name;
@@ -382,7 +382,7 @@ namespace LVCSRDiktat
 
         private void bwWaitForDevice_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            WaitParems waitFor = (WaitParems)e.Argument;
+            WaitParams waitFor = (WaitParams)e.Argument;
             // Polls every 10 ms until the wait form's handle exists (or the wait is cancelled), so
             // closing it cannot come before it is shown.
             while (!waitFor.waitForm.IsHandleCreated && !this.bwWaitForDevice.CancellationPending)

@@ -13,7 +13,7 @@ namespace LVCSRDiktat.OldLoad.V199 {
 
         private static System.IO.FileStream gzFile;
         private static System.IO.Compression.GZipStream gzStream;
-        private static System.IO.BinaryReader aReader;
+        private static System.IO.BinaryReader reader;
 
         private static int currFileSize = 0;
         private static Dictionary<string, int> obsah = null;
@@ -26,20 +26,20 @@ namespace LVCSRDiktat.OldLoad.V199 {
             lFilesCount = 0;
             gzFile = new System.IO.FileStream(aFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             gzStream = new System.IO.Compression.GZipStream(gzFile, System.IO.Compression.CompressionMode.Decompress);
-            aReader = new System.IO.BinaryReader(gzStream);
+            reader = new System.IO.BinaryReader(gzStream);
 
             try {
                 char[] buf = new char[10];
-                aReader.Read(buf, 0, 10);
+                reader.Read(buf, 0, 10);
                 String s = new String(buf);
                 // The first 10 chars must match this marker. The entry count follows as decimal
                 // text ending in a zero char (or the end of the stream).
                 if (!s.Equals("LVCSR FILE")) throw new Exception("Toto není datový LVCSR soubor.");
                 List<char> ch = new List<char>();
-                int i = aReader.Read();
+                int i = reader.Read();
                 while (i > 0) {
                     ch.Add((char)i);
-                    i = aReader.Read();
+                    i = reader.Read();
                 }
                 s = new String(ch.ToArray());
                 lFilesCount = int.Parse(s);
@@ -57,13 +57,13 @@ namespace LVCSRDiktat.OldLoad.V199 {
                 OpenArchive(lFileName);
             }
             try {
-                System.IO.MemoryStream aMS = new System.IO.MemoryStream();
-                ExtractOneFile(aMS);
-                aMS.Seek(0, System.IO.SeekOrigin.Begin);
+                System.IO.MemoryStream ms = new System.IO.MemoryStream();
+                ExtractOneFile(ms);
+                ms.Seek(0, System.IO.SeekOrigin.Begin);
                 try {
-                    TSave_OldWords w = Universal.ObjectXmlSerializer<TSave_OldWords>.Load(aMS);
+                    TSave_OldWords w = Universal.ObjectXmlSerializer<TSave_OldWords>.Load(ms);
                     return ConvertWords.ConvertIt(w, System.IO.File.GetCreationTime(lFileName));
-                } finally { aMS.Close(); }
+                } finally { ms.Close(); }
             }
             catch (Exception)
             {
@@ -75,12 +75,12 @@ namespace LVCSRDiktat.OldLoad.V199 {
             lActiveFile = 0;
             // Errors are swallowed so closing works even when nothing is open.
             try {
-                aReader.Close();
+                reader.Close();
                 gzStream.Close();
                 gzFile.Close();
                 gzFile = null;
                 gzStream = null;
-                aReader = null;
+                reader = null;
             }
             catch { }
 
@@ -92,22 +92,21 @@ namespace LVCSRDiktat.OldLoad.V199 {
         /// </summary>
         private static string GetDescriptionCurrFile() {
             List<char> ch = new List<char>();
-            int i = aReader.Read();
+            int i = reader.Read();
             while (i > 0) {
                 ch.Add((char)i);
-                i = aReader.Read();
+                i = reader.Read();
             }
             String s = new String(ch.ToArray());
             currFileSize = int.Parse(s);
             if (currFileSize < 0) throw new Exception("Toto není datový LVCSR soubor.");
             ch.Clear();
-            i = aReader.Read();
+            i = reader.Read();
             while (i > 0) {
                 ch.Add((char)i);
-                i = aReader.Read();
+                i = reader.Read();
             }
-            String ret = new String(ch.ToArray());
-            return ret;
+            return new String(ch.ToArray());
         }
         /// <summary>
         /// Copies currFileSize bytes in chunks of at most 81920 and stops early if the stream ends.
@@ -119,14 +118,14 @@ namespace LVCSRDiktat.OldLoad.V199 {
             byte[] buf = new byte[Math.Min(remaining, 81920)];
             System.IO.BinaryWriter b = aSkipIt ? null : new System.IO.BinaryWriter(aFile);
             while (remaining > 0) {
-                int n = aReader.Read(buf, 0, Math.Min(remaining, buf.Length));
+                int n = reader.Read(buf, 0, Math.Min(remaining, buf.Length));
                 if (n <= 0) break;
                 if (b != null) b.Write(buf, 0, n);
                 remaining -= n;
             }
             if (b != null) b.Flush();
             // nacitame nulu na konec
-            aReader.Read();
+            reader.Read();
             lActiveFile++;
             buf = null;
         }
@@ -207,13 +206,13 @@ namespace LVCSRDiktat.OldLoad.V199 {
             // description when that is not empty, replacing any existing file of that name.
             System.IO.FileStream fs = System.IO.File.Create(filename);
             String desc;
-            bool l;
+            bool found;
             try {
-                l = ExtractFile(aName, fs, out desc);
+                found = ExtractFile(aName, fs, out desc);
             } finally {
                 fs.Close();
             }
-            if (l)
+            if (found)
             {
                 if (desc.Equals(""))
                     return filename;
