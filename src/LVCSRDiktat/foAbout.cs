@@ -273,7 +273,7 @@ namespace LVCSRDiktat {
         return new List<GrammarItem>();
       else
         return new List<GrammarItem>(new GrammarItem[] {
-          new GrammarCommand(new GrammarCommandDelegate(OnStandardCommand), "Close", "Zavřít okno", Win32.GetHande(this)),
+          new GrammarCommand(new GrammarCommandDelegate(OnStandardCommand), "Close", "Zavřít okno", Win32.GetHandle(this)),
           new GrammarButton(buOK),          
         });
     }

@@ -123,14 +123,14 @@ namespace Universal
         {
             Process vRes = RunProgram(aFile, aParams, aWorkingDir, aWaitForEnd, true, true, ProcessPriorityClass.Normal, true);
             if (vRes != null) vRes.Dispose();
-            return vRes != null ? true : false;
+            return vRes != null;
         }
 
         public static bool RunProgramHidden(string aFile, string aParams, string aWorkingDir, bool aWaitForEnd)
         {
             Process vRes = RunProgram(aFile, aParams, aWorkingDir, aWaitForEnd, true, false, ProcessPriorityClass.Normal, true);
             if (vRes != null) vRes.Dispose();
-            return vRes != null ? true : false;
+            return vRes != null;
         }
 
         /// <summary>

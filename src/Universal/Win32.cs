@@ -50,7 +50,7 @@ namespace Universal
         /// <summary>
         /// The window handle of a control.
         /// </summary>
-        public static IntPtr GetHande(Control aControl)
+        public static IntPtr GetHandle(Control aControl)
         {
             return aControl.Handle;
         }

@@ -178,7 +178,7 @@ namespace Universal
             }
 
             MemberInfo[] fields = t.FindMembers(MemberTypes.Field, BindingFlags.Public | BindingFlags.Instance, null, null);
-            MemberInfo[] Propertis = t.FindMembers(MemberTypes.Property, BindingFlags.Public | BindingFlags.Instance, null, null);
+            MemberInfo[] properties = t.FindMembers(MemberTypes.Property, BindingFlags.Public | BindingFlags.Instance, null, null);
 
             // Attributes can only be written while the start tag is open, so both attribute passes
             // must run before any child element. Null values are left out.
@@ -201,7 +201,7 @@ namespace Universal
                 }
             }
 
-            foreach (MemberInfo m in Propertis)
+            foreach (MemberInfo m in properties)
             {
                 foreach (Object a in m.GetCustomAttributes(false))
                 {
@@ -227,14 +227,14 @@ namespace Universal
                 // written; XmlText members write their value straight into the parent with no
                 // wrapper element.
                 FieldInfo fi = m as FieldInfo;
-                bool Ignor = false, TXT = false;
+                bool ignore = false, isText = false;
                 string FieldLabel = fi.Name;
                 string ArrayItemLabel = null;
 
                 foreach (Object o in fi.GetCustomAttributes(false))
                 {
                     if (o is XmlIgnoreAttribute)
-                        Ignor = true;
+                        ignore = true;
                     if (o is XmlElementAttribute && !string.IsNullOrEmpty((o as XmlElementAttribute).ElementName))
                     {
                         FieldLabel = (o as XmlElementAttribute).ElementName;
@@ -248,29 +248,29 @@ namespace Universal
                         ArrayItemLabel = (o as XmlArrayItemAttribute).ElementName;
                     }
                     if (o is XmlAttributeAttribute)
-                        Ignor = true;
+                        ignore = true;
                     if (o is XmlTextAttribute)
-                        TXT = true;
+                        isText = true;
                 }
-                if (!Ignor)
+                if (!ignore)
                 {
-                    Object JohnJacob = fi.GetValue(aObject);
+                    Object value = fi.GetValue(aObject);
 
-                    if (JohnJacob != null)
+                    if (value != null)
                     {
-                        if (!TXT)
+                        if (!isText)
                             aWriter.WriteStartElement(FieldLabel);
                         // Fields pass their XmlArrayItem name down. Properties do not, so list
                         // items under a property are always named after the item type.
-                        SerializeObject(aWriter, JohnJacob, false, ArrayItemLabel);
+                        SerializeObject(aWriter, value, false, ArrayItemLabel);
 
-                        if (!TXT)
+                        if (!isText)
                             aWriter.WriteEndElement();
                     }
                 }
             }
 
-            foreach (MemberInfo m in Propertis)
+            foreach (MemberInfo m in properties)
             {
                 PropertyInfo fi = m as PropertyInfo;
 
@@ -279,14 +279,14 @@ namespace Universal
                 if ((!fi.CanRead) || (!fi.CanWrite))
                     continue;
 
-                bool Ignor = false, TXT = false;
+                bool ignore = false, isText = false;
                 string FieldLabel = fi.Name;
                 string ArrayItemLabel = null;
 
                 foreach (Object o in fi.GetCustomAttributes(false))
                 {
                     if (o is XmlIgnoreAttribute)
-                        Ignor = true;
+                        ignore = true;
                     if (o is XmlElementAttribute && !string.IsNullOrEmpty((o as XmlElementAttribute).ElementName))
                     {
                         FieldLabel = (o as XmlElementAttribute).ElementName;
@@ -300,21 +300,21 @@ namespace Universal
                         ArrayItemLabel = (o as XmlArrayItemAttribute).ElementName;
                     }
                     if (o is XmlAttributeAttribute)
-                        Ignor = true;
+                        ignore = true;
                     if (o is XmlTextAttribute)
-                        TXT = true;
+                        isText = true;
                 }
-                if (!Ignor)
+                if (!ignore)
                 {
-                    Object JohnJacob = fi.GetValue(aObject, null);
+                    Object value = fi.GetValue(aObject, null);
 
-                    if (JohnJacob != null)
+                    if (value != null)
                     {
-                        if (!TXT)
+                        if (!isText)
                             aWriter.WriteStartElement(FieldLabel);
-                        SerializeObject(aWriter, JohnJacob, false);
+                        SerializeObject(aWriter, value, false);
 
-                        if (!TXT)
+                        if (!isText)
                             aWriter.WriteEndElement();
                     }
                 }
@@ -323,7 +323,7 @@ namespace Universal
             // A type with no public fields or properties that is not one of the scalars above is
             // written as its lower-cased ToString. It is also logged and shown in a message box,
             // which blocks until dismissed.
-            if ((Propertis.Length == 0) && (fields.Length == 0))
+            if ((properties.Length == 0) && (fields.Length == 0))
             {
                 aWriter.WriteString(aObject.ToString().ToLower());
 
@@ -477,13 +477,13 @@ namespace Universal
                 {
                     FieldInfo fi = m as FieldInfo;
 
-                    bool Ignor = false;
+                    bool ignore = false;
                     string FieldLabel = fi.Name;
 
                     foreach (Object o in fi.GetCustomAttributes(false))
                     {
                         if (o is XmlIgnoreAttribute)
-                            Ignor = true;
+                            ignore = true;
                         if (o is XmlElementAttribute && !string.IsNullOrEmpty((o as XmlElementAttribute).ElementName))
                         {
                             FieldLabel = (o as XmlElementAttribute).ElementName;
@@ -505,7 +505,7 @@ namespace Universal
                         }
                     }
 
-                    if (!Ignor)
+                    if (!ignore)
                         properties.Add(FieldLabel, m);
 
 
@@ -514,21 +514,21 @@ namespace Universal
 
             if (Complex)
             {
-                MemberInfo[] Properties = aType.FindMembers(MemberTypes.Property, BindingFlags.Public | BindingFlags.Instance, null, null);
-                foreach (MemberInfo m in Properties)
+                MemberInfo[] propertyMembers = aType.FindMembers(MemberTypes.Property, BindingFlags.Public | BindingFlags.Instance, null, null);
+                foreach (MemberInfo m in propertyMembers)
                 {
                     PropertyInfo pi = m as PropertyInfo;
 
                     if ((!pi.CanRead) || (!pi.CanWrite))
                         continue;
 
-                    bool Ignor = false;
+                    bool ignore = false;
                     string FieldLabel = pi.Name;
 
                     foreach (Object o in pi.GetCustomAttributes(false))
                     {
                         if (o is XmlIgnoreAttribute)
-                            Ignor = true;
+                            ignore = true;
                         if (o is XmlElementAttribute && !string.IsNullOrEmpty((o as XmlElementAttribute).ElementName))
                         {
                             FieldLabel = (o as XmlElementAttribute).ElementName;
@@ -548,7 +548,7 @@ namespace Universal
                         }
                     }
 
-                    if (!Ignor)
+                    if (!ignore)
                         properties.Add(FieldLabel, m);
 
 

@@ -202,9 +202,7 @@ namespace Universal
         /// </summary>
         public static string ConvertNumberToWord(long aCislo)
         {
-            string tmp = aCislo.ToString();
-            tmp = ConvertNumberToWord(tmp, true).Trim();
-            return tmp;
+            return ConvertNumberToWord(aCislo.ToString(), true).Trim();
         }
 
         /// <summary>

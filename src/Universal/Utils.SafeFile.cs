@@ -25,15 +25,15 @@ namespace Universal
         /// </summary>
         public static FileStream threadSafeFileWorkBegin(string aFile, int aTimeout, int aTimeoutForced)
         {
-            FileStream aFileLock = null;
-            int a = Environment.TickCount;
-            while (File.Exists(aFile + ".$lock") && (Environment.TickCount - a < aTimeout))
+            FileStream fileLock = null;
+            int start = Environment.TickCount;
+            while (File.Exists(aFile + ".$lock") && (Environment.TickCount - start < aTimeout))
                 System.Threading.Thread.Sleep(10);
-            a = Environment.TickCount;
-            while ((aFileLock == null) && (Environment.TickCount - a < aTimeoutForced))
-                try { aFileLock = File.Create(aFile + ".$lock", 1024, FileOptions.DeleteOnClose); }
+            start = Environment.TickCount;
+            while ((fileLock == null) && (Environment.TickCount - start < aTimeoutForced))
+                try { fileLock = File.Create(aFile + ".$lock", 1024, FileOptions.DeleteOnClose); }
                 catch { System.Threading.Thread.Sleep(10); }
-            return aFileLock;
+            return fileLock;
         }
 
         public static void threadSafeFileWorkEnd(FileStream aFileLock)
