@@ -39,7 +39,7 @@ namespace cz.jaldefen.drariza.LVCSR.API
 		static LvcsrAPICallbacks()
 		{
 			APITypes.tResultWord tresTemp = new APITypes.tResultWord();
-			ResultWordSize = ResultWordSize = Marshal.SizeOf(tresTemp);
+			ResultWordSize = Marshal.SizeOf(tresTemp);
 		}
 
 		#region Events handling

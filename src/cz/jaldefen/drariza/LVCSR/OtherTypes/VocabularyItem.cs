@@ -11,37 +11,37 @@ namespace cz.jaldefen.drariza.LVCSR.OtherTypes
     public class VocabularyItem
     {
         /// <summary>
-        /// Indikuje, zda se má slovo vũbec tisknout
+        /// Indikuje, zda se má slovo vůbec tisknout
         /// </summary>
         public bool bPrintWord = true;
 
         /// <summary>
-        /// Index slova, kterým se má nynĂ slovo nahradit
+        /// Index slova, kterým se má nyní slovo nahradit
         /// </summary>
         public int iReplaceWordIndex = -1;
 
         /// <summary>
-        /// SlovnĂ forma ze serveru
+        /// Slovní forma ze serveru
         /// </summary>
         public string chWordFromServer;
 
         /// <summary>
-        /// SlovnĂ forma v pĹesnĂ tranlitraci ze serveru
+        /// Slovní forma v přesné tranlitraci ze serveru
         /// </summary>
         public string chAnnotation;
 
         /// <summary>
-        /// SlovnĂ forma (k ĆčelĹŻm pĹepsĂĄnĂ) nastavenĂĄ uĹŸivatelem v rozhranĂ­
+        /// Slovní forma (k účelům přepsání) nastavená uživatelem v rozhraní
         /// </summary>
         public string chWordFromUser;
 
         /// <summary>
-        /// Typ promÄnnĂŠ
+        /// Typ proměnné
         /// </summary>
         public VocabularyItemType type;
 
         /// <summary>
-        /// ReĂĄlnĂĄ slovnĂ forma, kterĂĄ mĂĄ bĂ˝t pouĹžita
+        /// Reálná slovní forma, která má být použita
         /// </summary>
         public string chWord
         {
@@ -64,7 +64,7 @@ namespace cz.jaldefen.drariza.LVCSR.OtherTypes
         /// <summary>
         /// Konstruktor
         /// </summary>
-        /// <param name="aWordFromServer">SlovnĂ­ tvar pĹevzatĂ˝ ze serveru</param>
+        /// <param name="aWordFromServer">Slovní tvar převzatý ze serveru</param>
         public VocabularyItem(string aWordFromServer)
         {
             // The user spelling starts null, so chWord returns this server form until one is set.
