@@ -220,7 +220,7 @@ namespace Universal
                 }
             }
 
-            // schovãní do elementu
+            // schování do elementu
             foreach (MemberInfo m in fields)
             {
                 // Element pass. XmlAttribute members are skipped because they were already
