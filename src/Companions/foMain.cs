@@ -1069,9 +1069,9 @@ namespace Companions
 
         public bool debugInfoShow(bool aShow)
         {
-            bool retur = notes.Visible;
+            bool wasVisible = notes.Visible;
             notes.Visible = aShow;
-            return retur;
+            return wasVisible;
         }
 
         private void notes_VisibleChanged(object sender, EventArgs e)
