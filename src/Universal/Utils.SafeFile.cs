@@ -55,10 +55,7 @@ namespace Universal
                 }
                 else
                 {
-                    if (File.Exists(aFile + ".new") && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
-                    if (File.Exists(aFile)) File.Move(aFile, aFile + ".bak");
-                    File.Move(aFile + ".new", aFile);
-                    if (!aKeepBackup && File.Exists(aFile + ".bak")) File.Delete(aFile + ".bak");
+                    safeSaveFile(aFile, aKeepBackup);
                 }
             }
             finally
