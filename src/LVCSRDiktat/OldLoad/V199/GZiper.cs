@@ -35,14 +35,7 @@ namespace LVCSRDiktat.OldLoad.V199 {
                 // The first 10 chars must match this marker. The entry count follows as decimal
                 // text ending in a zero char (or the end of the stream).
                 if (!s.Equals("LVCSR FILE")) throw new Exception("Toto není datový LVCSR soubor.");
-                List<char> ch = new List<char>();
-                int i = reader.Read();
-                while (i > 0) {
-                    ch.Add((char)i);
-                    i = reader.Read();
-                }
-                s = new String(ch.ToArray());
-                lFilesCount = int.Parse(s);
+                lFilesCount = int.Parse(ReadZeroTerminated());
                 lFileName = aFile;
             } catch (Exception) {
                 // Any header failure closes the streams before rethrowing.
@@ -91,17 +84,16 @@ namespace LVCSRDiktat.OldLoad.V199 {
         /// a zero char or the end of the stream. A non-numeric or missing size makes int.Parse throw.
         /// </summary>
         private static string GetDescriptionCurrFile() {
+            currFileSize = int.Parse(ReadZeroTerminated());
+            if (currFileSize < 0) throw new Exception("Toto není datový LVCSR soubor.");
+            return ReadZeroTerminated();
+        }
+        /// <summary>
+        /// Reads text up to a zero char, which is consumed, or up to the end of the stream.
+        /// </summary>
+        private static string ReadZeroTerminated() {
             List<char> ch = new List<char>();
             int i = reader.Read();
-            while (i > 0) {
-                ch.Add((char)i);
-                i = reader.Read();
-            }
-            String s = new String(ch.ToArray());
-            currFileSize = int.Parse(s);
-            if (currFileSize < 0) throw new Exception("Toto není datový LVCSR soubor.");
-            ch.Clear();
-            i = reader.Read();
             while (i > 0) {
                 ch.Add((char)i);
                 i = reader.Read();
